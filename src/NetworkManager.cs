@@ -1,0 +1,14 @@
+using Grand_Class_Melee.Players;
+
+namespace Grand_Class_Melee
+{
+    /// <summary>
+    /// Initialize is empty, so calling it currently has no effect.
+    /// </summary>
+    public static class NetworkManager
+    {
+        public static void Initialize()
+        {
+        }
+    }
+}
