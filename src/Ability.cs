@@ -258,7 +258,7 @@ namespace Grand_Class_Melee
                         }
                         else
                         {
-                            if (change.Status == Status.Snare)
+                            if (change.Status == Status.Wildsnare)
                             {
                                 // Any snare cast sets a flag shared by the whole screen manager,
                                 // not just the targets.

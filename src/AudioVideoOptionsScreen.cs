@@ -437,7 +437,7 @@ namespace Grand_Class_Melee
             spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             // Fades the second title out as the screen transitions away; alpha 255 when fully
             // shown, 0 when the transition ends.
-            titleText2.Draw(spriteBatch, new Color(255, 255, 255, (byte)(255 * (1f - TransitionPosition))));
+            titleText2.Draw(spriteBatch, new Color(255, 255, 255, (int)(byte)(255 * (1f - TransitionPosition))));
             spriteBatch.End();
 
 

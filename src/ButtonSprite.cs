@@ -76,7 +76,7 @@ namespace Grand_Class_Melee
 			this.setSize = setSize;
 			this.buttonStyle = buttonStyle;
 
-			if (buttonStyle == ButtonStyle.Standard
+			if (buttonStyle == ButtonStyle.Pinkbrick
 				|| buttonStyle == ButtonStyle.Pinkbrick_greyscale
 				|| buttonStyle == ButtonStyle.Pinkbrick_prayscale)
 			{

@@ -945,7 +945,7 @@ namespace Grand_Class_Melee
                     if (ShouldUsePrimaryAbility)
                     {
                         bool cast = true;
-                        if (Ability_Primary.IsCastable && Ability_Primary.Target == Target.Friend)
+                        if (Ability_Primary.IsCastable && Ability_Primary.Target == Target.Friendly)
                         {
                             foreach (StatChange stat in Ability_Primary.StatChanges)
                             {
@@ -989,7 +989,7 @@ namespace Grand_Class_Melee
                     if (ShouldUseSecondaryAbility)
                     {
                         bool cast = true;
-                        if (Ability_Secondary.IsCastable && Ability_Secondary.Target == Target.Friend)
+                        if (Ability_Secondary.IsCastable && Ability_Secondary.Target == Target.Friendly)
                         {
                             foreach (StatChange stat in Ability_Secondary.StatChanges)
                             {

@@ -124,7 +124,7 @@ namespace Grand_Class_Melee
             const int playerSize        = 256;
             // Integer arithmetic: 256 * 128 / 100 = 327.
             const int compSize          = playerSize * 128 /100;
-            const int playerBorderSize  = (Window.Width - borderStart * 2 - playerSize * 4) / 5;
+            int playerBorderSize        = (Window.Width - borderStart * 2 - playerSize * 4) / 5;
             const int deletion          = 90;
             const int buttonOffset      = 80;
 

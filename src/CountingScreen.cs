@@ -35,9 +35,9 @@ namespace Grand_Class_Melee
             origin1 = Fonts.Font.MeasureString("1") / 2;
             origin2 = Fonts.Font.MeasureString("Go!") / 2;
 
-            // Assumes BGM tracks are consecutive enum values in biome order and that biomes start
-            // at 1; Biome.None would give the value before BGM1.
-            GameSound sound = GameSound.BGM1 + ((int)Options.CurrentBiome - 1);
+            // Assumes the rb tracks are consecutive enum values in biome order and that biomes start
+            // at 1; Biome.Random would give the value before rbWood.
+            GameSound sound = GameSound.rbWood + ((int)Options.CurrentBiome - 1);
 
             SoundManager.PlaySound(sound, true, "Default");
 

@@ -12,11 +12,6 @@ namespace Grand_Class_Melee
          Vector2 Velocity { get; set; }
     }
 
-    interface Drawable
-    {
-        void Draw(int elapsedTime, SpriteBatch spriteBatch);
-    }
-
     /// <summary>
     /// Base for every object a screen holds. It carries a name, an enabled flag, a deletion flag
     /// and the screen it belongs to.

@@ -47,7 +47,7 @@ namespace Grand_Class_Melee
         public static string GetActionName(InputAction action)
         {
             // The action value is checked against the range before its name is formatted.
-            if ((int)action < 0 || (int)action > 16)
+            if ((int)action < 0 || (int)action >= (int)InputAction.Count)
                 throw new ArgumentException("action");
 
             String name = action.ToString();
@@ -416,15 +416,15 @@ namespace Grand_Class_Melee
             // The array is replaced rather than emptied, so any ActionMap taken earlier through
             // ActionMaps keeps its old bindings. Every action gets an empty map, so lookups never
             // hit null.
-            actionMaps = new ActionMap[16];
-            actionMaps[(int)InputAction.Start] = new ActionMap();
-            actionMaps[(int)InputAction.Skip] = new ActionMap();
-            actionMaps[(int)InputAction.Confirm] = new ActionMap();
-            actionMaps[(int)InputAction.MainAttack] = new ActionMap();
-            actionMaps[(int)InputAction.SubAttack] = new ActionMap();
-            actionMaps[(int)InputAction.Jump] = new ActionMap();
-            actionMaps[(int)InputAction.Co_Op] = new ActionMap();
-            actionMaps[(int)InputAction.Back] = new ActionMap();
+            actionMaps = new ActionMap[(int)InputAction.Count];
+            actionMaps[(int)InputAction.Ok] = new ActionMap();
+            actionMaps[(int)InputAction.ExitGame] = new ActionMap();
+            actionMaps[(int)InputAction.Menu] = new ActionMap();
+            actionMaps[(int)InputAction.Slash] = new ActionMap();
+            actionMaps[(int)InputAction.Thrust] = new ActionMap();
+            actionMaps[(int)InputAction.Primary] = new ActionMap();
+            actionMaps[(int)InputAction.Secondary] = new ActionMap();
+            actionMaps[(int)InputAction.Cancel] = new ActionMap();
             actionMaps[(int)InputAction.Up] = new ActionMap();
             actionMaps[(int)InputAction.Down] = new ActionMap();
             actionMaps[(int)InputAction.Left] = new ActionMap();
@@ -433,10 +433,12 @@ namespace Grand_Class_Melee
             actionMaps[(int)InputAction.LookDown] = new ActionMap();
             actionMaps[(int)InputAction.LookLeft] = new ActionMap();
             actionMaps[(int)InputAction.LookRight] = new ActionMap();
+            actionMaps[(int)InputAction.Left_DR] = new ActionMap();
+            actionMaps[(int)InputAction.Right_DR] = new ActionMap();
 
-            // Escape is bound to Back for every controller type, because this runs before any
+            // Escape is bound to Cancel for every controller type, because this runs before any
             // default set.
-            actionMaps[(int)InputAction.Back].keyboardKeys.Add(Keys.Escape);
+            actionMaps[(int)InputAction.Cancel].keyboardKeys.Add(Keys.Escape);
         }
 
         public void ResetActionMaps()
@@ -444,7 +446,7 @@ namespace Grand_Class_Melee
             ClearActionMaps();
 
             // Each pad slot is taken from the shared input manager. Slots 5 to 8 get the extended
-            // defaults, which lack the Back button binding.
+            // defaults, which lack the Back button binding to Cancel.
             switch (ControllerType)
             {
                 case ControllerType.Keyboard:
@@ -488,20 +490,20 @@ namespace Grand_Class_Melee
 
         private void SetDefaultKeyboard()
         {
-            actionMaps[(int)InputAction.Confirm].keyboardKeys.Add(Keys.Enter);
+            actionMaps[(int)InputAction.Menu].keyboardKeys.Add(Keys.Enter);
 
-            // Some keys serve several actions. For example, X is both Start and MainAttack, and Z
-            // is both SubAttack and Skip, so one press can satisfy two actions in the same frame.
-            actionMaps[(int)InputAction.Start].keyboardKeys.Add(Keys.X);
-            actionMaps[(int)InputAction.Start].keyboardKeys.Add(Keys.Enter);
-            actionMaps[(int)InputAction.Start].keyboardKeys.Add(Keys.Space);
+            // Some keys serve several actions. For example, X is both Ok and Slash, and Z is both
+            // Thrust and ExitGame, so one press can satisfy two actions in the same frame.
+            actionMaps[(int)InputAction.Ok].keyboardKeys.Add(Keys.X);
+            actionMaps[(int)InputAction.Ok].keyboardKeys.Add(Keys.Enter);
+            actionMaps[(int)InputAction.Ok].keyboardKeys.Add(Keys.Space);
 
-            actionMaps[(int)InputAction.MainAttack].keyboardKeys.Add(Keys.X);
-            actionMaps[(int)InputAction.SubAttack].keyboardKeys.Add(Keys.Z);
-            actionMaps[(int)InputAction.Jump].keyboardKeys.Add(Keys.S);
-            actionMaps[(int)InputAction.Co_Op].keyboardKeys.Add(Keys.A);
-            actionMaps[(int)InputAction.Skip].keyboardKeys.Add(Keys.Z);
-            actionMaps[(int)InputAction.Skip].keyboardKeys.Add(Keys.Back);
+            actionMaps[(int)InputAction.Slash].keyboardKeys.Add(Keys.X);
+            actionMaps[(int)InputAction.Thrust].keyboardKeys.Add(Keys.Z);
+            actionMaps[(int)InputAction.Primary].keyboardKeys.Add(Keys.S);
+            actionMaps[(int)InputAction.Secondary].keyboardKeys.Add(Keys.A);
+            actionMaps[(int)InputAction.ExitGame].keyboardKeys.Add(Keys.Z);
+            actionMaps[(int)InputAction.ExitGame].keyboardKeys.Add(Keys.Back);
 
             actionMaps[(int)InputAction.Up].keyboardKeys.Add(Keys.Up);
             actionMaps[(int)InputAction.Down].keyboardKeys.Add(Keys.Down);
@@ -516,21 +518,21 @@ namespace Grand_Class_Melee
 
         private void SetDefaultGamepad()
         {
-            actionMaps[(int)InputAction.Back].gamePadButtons.Add(Buttons.Back);
-            actionMaps[(int)InputAction.Confirm].gamePadButtons.Add(Buttons.Start);
+            actionMaps[(int)InputAction.Cancel].gamePadButtons.Add(Buttons.Back);
+            actionMaps[(int)InputAction.Menu].gamePadButtons.Add(Buttons.Start);
 
-            actionMaps[(int)InputAction.Start].gamePadButtons.Add(Buttons.A);
+            actionMaps[(int)InputAction.Ok].gamePadButtons.Add(Buttons.A);
 
-            // A and B do double duty on pads: A for Start and MainAttack, B for Jump and Skip.
-            actionMaps[(int)InputAction.MainAttack].gamePadButtons.Add(Buttons.RightTrigger);
-            actionMaps[(int)InputAction.MainAttack].gamePadButtons.Add(Buttons.A);
-            actionMaps[(int)InputAction.SubAttack].gamePadButtons.Add(Buttons.LeftTrigger);
-            actionMaps[(int)InputAction.SubAttack].gamePadButtons.Add(Buttons.X);
-            actionMaps[(int)InputAction.Jump].gamePadButtons.Add(Buttons.RightShoulder);
-            actionMaps[(int)InputAction.Co_Op].gamePadButtons.Add(Buttons.LeftShoulder);
-            actionMaps[(int)InputAction.Jump].gamePadButtons.Add(Buttons.B);
-            actionMaps[(int)InputAction.Co_Op].gamePadButtons.Add(Buttons.Y);
-            actionMaps[(int)InputAction.Skip].gamePadButtons.Add(Buttons.B);
+            // A and B do double duty on pads: A for Ok and Slash, B for Primary and ExitGame.
+            actionMaps[(int)InputAction.Slash].gamePadButtons.Add(Buttons.RightTrigger);
+            actionMaps[(int)InputAction.Slash].gamePadButtons.Add(Buttons.A);
+            actionMaps[(int)InputAction.Thrust].gamePadButtons.Add(Buttons.LeftTrigger);
+            actionMaps[(int)InputAction.Thrust].gamePadButtons.Add(Buttons.X);
+            actionMaps[(int)InputAction.Primary].gamePadButtons.Add(Buttons.RightShoulder);
+            actionMaps[(int)InputAction.Secondary].gamePadButtons.Add(Buttons.LeftShoulder);
+            actionMaps[(int)InputAction.Primary].gamePadButtons.Add(Buttons.B);
+            actionMaps[(int)InputAction.Secondary].gamePadButtons.Add(Buttons.Y);
+            actionMaps[(int)InputAction.ExitGame].gamePadButtons.Add(Buttons.B);
 
             actionMaps[(int)InputAction.Up].gamePadButtons.Add(Buttons.LeftThumbstickUp);
             actionMaps[(int)InputAction.Up].gamePadButtons.Add(Buttons.DPadUp);
@@ -549,17 +551,17 @@ namespace Grand_Class_Melee
 
         private void SetDefaultExtendedGamepad()
         {
-            actionMaps[(int)InputAction.Confirm].gamePadButtons.Add(Buttons.Start);
-            actionMaps[(int)InputAction.Start].gamePadButtons.Add(Buttons.A);
-            actionMaps[(int)InputAction.MainAttack].gamePadButtons.Add(Buttons.RightTrigger);
-            actionMaps[(int)InputAction.MainAttack].gamePadButtons.Add(Buttons.A);
-            actionMaps[(int)InputAction.SubAttack].gamePadButtons.Add(Buttons.LeftTrigger);
-            actionMaps[(int)InputAction.SubAttack].gamePadButtons.Add(Buttons.X);
-            actionMaps[(int)InputAction.Jump].gamePadButtons.Add(Buttons.RightShoulder);
-            actionMaps[(int)InputAction.Co_Op].gamePadButtons.Add(Buttons.LeftShoulder);
-            actionMaps[(int)InputAction.Jump].gamePadButtons.Add(Buttons.B);
-            actionMaps[(int)InputAction.Co_Op].gamePadButtons.Add(Buttons.Y);
-            actionMaps[(int)InputAction.Skip].gamePadButtons.Add(Buttons.B);
+            actionMaps[(int)InputAction.Menu].gamePadButtons.Add(Buttons.Start);
+            actionMaps[(int)InputAction.Ok].gamePadButtons.Add(Buttons.A);
+            actionMaps[(int)InputAction.Slash].gamePadButtons.Add(Buttons.RightTrigger);
+            actionMaps[(int)InputAction.Slash].gamePadButtons.Add(Buttons.A);
+            actionMaps[(int)InputAction.Thrust].gamePadButtons.Add(Buttons.LeftTrigger);
+            actionMaps[(int)InputAction.Thrust].gamePadButtons.Add(Buttons.X);
+            actionMaps[(int)InputAction.Primary].gamePadButtons.Add(Buttons.RightShoulder);
+            actionMaps[(int)InputAction.Secondary].gamePadButtons.Add(Buttons.LeftShoulder);
+            actionMaps[(int)InputAction.Primary].gamePadButtons.Add(Buttons.B);
+            actionMaps[(int)InputAction.Secondary].gamePadButtons.Add(Buttons.Y);
+            actionMaps[(int)InputAction.ExitGame].gamePadButtons.Add(Buttons.B);
 
             actionMaps[(int)InputAction.Up].gamePadButtons.Add(Buttons.LeftThumbstickUp);
             actionMaps[(int)InputAction.Up].gamePadButtons.Add(Buttons.DPadUp);
@@ -601,7 +603,7 @@ namespace Grand_Class_Melee
                         attached = gamepad.IsAttached;
                     else
                     {
-                        gamepad = InputManager.Input.GamePads[6];
+                        gamepad = InputManager.Input.GamePads[(int)ControllerType - 1];
                         attached = gamepad.IsAttached;
                     }
                 }

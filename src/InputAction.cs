@@ -24,6 +24,8 @@ namespace Grand_Class_Melee
         Cancel,
         Menu,
         ExitGame,
+        Left_DR,
+        Right_DR,
         Count
     }
 }

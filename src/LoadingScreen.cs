@@ -3,7 +3,6 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
@@ -152,7 +151,7 @@ namespace Grand_Class_Melee
             if (loadingIsSlow)
             {
                 SpriteFont font = Fonts.Font;
-                Color color = new Color(255, 255, 255, TransitionAlpha);
+                Color color = new Color(255, 255, 255, (int)TransitionAlpha);
 
                 // The text origin is the string's centre, so it is centred on a point a quarter
                 // across and three quarters down the window, at half scale.

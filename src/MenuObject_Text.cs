@@ -46,7 +46,7 @@ namespace Grand_Class_Melee
         #endregion
 
         #region Initialization
-        public MenuObject_text(string text, float fontScale, Vector2 position, bool hasOrigin)
+        public MenuObject_text(string text, float fontScale, Vector2 position, bool hasOrigin = true)
             : base(position)
         {
             this.hasOrigin = hasOrigin;

@@ -289,7 +289,7 @@ namespace Grand_Class_Melee
 
 		public override void Draw(int elapsedTime, SpriteBatch spriteBatch)
 		{
-			ability_name.Draw(spriteBatch, new Color(255, 255, 255, TransitionAlpha));
+			ability_name.Draw(spriteBatch, new Color(255, 255, 255, (int)TransitionAlpha));
 
 			if (!show_casttime || transfer_time > 0)
 			{
@@ -327,8 +327,8 @@ namespace Grand_Class_Melee
 			if (show_casttime || transfer_time > 0)
 			{
 				Vector2 v = Vector2.Zero;
-				Color casttime_name_color = new Color(255, 255, 255, TransitionAlpha);
-				Color cooldown_name_color = new Color(255, 255, 255, TransitionAlpha);
+				Color casttime_name_color = new Color(255, 255, 255, (int)TransitionAlpha);
+				Color cooldown_name_color = new Color(255, 255, 255, (int)TransitionAlpha);
 
 				if (transfer_time > 0)
 				{
@@ -369,7 +369,7 @@ namespace Grand_Class_Melee
 							 Vector2.Zero, SpriteEffects.FlipVertically, 0f);
 			}
 
-			Color c2 = new Color(255, 255, 255, TransitionAlpha);
+			Color c2 = new Color(255, 255, 255, (int)TransitionAlpha);
 			// Sheet icons use the 52x52 cell as the origin; custom icons use the whole texture.
 			// Both are drawn at half scale, centred.
 			if (iconsource.HasValue)

@@ -12,7 +12,7 @@ namespace Grand_Class_Melee
         public string JobName { get { return m_jobName; } }
 
         public MenuObject_classtree(Vector2 position, float scale, Vector2 setSize, string jobName) :
-            base(MenuObject_button.ButtonStyle.Pinkbrick_prayscale,
+            base(ButtonStyle.Pinkbrick_prayscale,
                  position, scale, setSize, new string [] {jobName}) { m_jobName = jobName; }
     }
 }

@@ -166,7 +166,7 @@ namespace Grand_Class_Melee
 				spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
 				if (displayName) {
-					titleText.Draw(spriteBatch, new Color(255,255,255,TransitionAlpha));
+					titleText.Draw(spriteBatch, new Color(255,255,255,(int)TransitionAlpha));
 				}
 				foreach (MenuObject menuObject in menuObjects) 
 				{

@@ -80,7 +80,7 @@ namespace Grand_Class_Melee
         /// An empty job name gives a plain message box; the character preview only appears when
         /// JobManager finds the job.
         /// </summary>
-        public MessageBoxScreen(string message, bool fadeBack, bool confirmText, string jobID="", Color color=default(Color))
+        public MessageBoxScreen(string message, bool fadeBack, bool confirmText = true, string jobID="", Color color=default(Color))
             : this(message, fadeBack, confirmText, "Accept", "Cancel")
         {
             m_jobName = jobID;

@@ -1,4 +1,3 @@
-using Grand_Class_Melee.Players;
 
 namespace Grand_Class_Melee
 {

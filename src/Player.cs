@@ -253,13 +253,13 @@ namespace Grand_Class_Melee
 				{
 					// Damage credit is the truncated absolute change, so fractional damage (for
 					// example 0.25 after a magic quarter) adds 0 to DealtDamage.
-					PlayerManager.Player(damageSource).score[(int)ScoringMetric.DealtDamage] += (int)healthChange;
+					PlayerManager.Player(damageSource).score[(int)ScoringMetric.damage_done] += (int)healthChange;
 				}
 				if (Health <= 0)
 				{
 					// A kill is credited on any change that leaves Health at or below zero,
 					// including further hits on a player already at zero.
-					PlayerManager.Player(damageSource).score[(int)ScoringMetric.Kills]++;
+					PlayerManager.Player(damageSource).score[(int)ScoringMetric.kills]++;
 				}
 				// Stamina is passed as both the old and new maximum because this path never
 				// changes the maximum.
@@ -300,8 +300,8 @@ namespace Grand_Class_Melee
 					}
 				}
 				// Alive drops to 0 here; Live sets it back to 1 on revival.
-				score[(int)ScoringMetric.Deaths]++; // # of deaths					
-				score[(int)ScoringMetric.Alive] = 0; // appears dead
+				score[(int)ScoringMetric.deaths]++; // # of deaths					
+				score[(int)ScoringMetric.survived] = 0; // appears dead
 			}
 		}
 
@@ -310,7 +310,7 @@ namespace Grand_Class_Melee
 			PlayerState = PlayerState.Idle;
 			blinkingTimer = 0; // reset blinking
 			struckTimer = 0; // reset struck
-			score[(int)ScoringMetric.Alive] = 1; // appears alive
+			score[(int)ScoringMetric.survived] = 1; // appears alive
 		}
 
 		public int Attack
@@ -962,7 +962,7 @@ namespace Grand_Class_Melee
 			// Scores reset at every round start.
 			score = new int[4];
 
-			score[(int)ScoringMetric.Alive] = 1; // appears alive
+			score[(int)ScoringMetric.survived] = 1; // appears alive
 
             WeaponSprite.Pause = true;
 		}

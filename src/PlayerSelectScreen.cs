@@ -491,7 +491,7 @@ namespace Grand_Class_Melee
             spriteBatch.Draw(rightSpot, b, null, thisColor, 0, new Vector2(640, 720), 0.5f, SpriteEffects.None, 0);
             if (drawRoundText)
             {
-            roundText.Draw(spriteBatch, new Color(255, 255, 255, (byte)(255 * (1 - TransitionPosition))));
+            roundText.Draw(spriteBatch, new Color(255, 255, 255, (int)(byte)(255 * (1 - TransitionPosition))));
             }
             foreach (PlayerSelector ps in playerSelectors)
             {
@@ -549,8 +549,8 @@ namespace Grand_Class_Melee
                     if (ps != null)
                     {
                         SoundManager.PlaySound(GameSound.Select, true, "Default");
-                        if (newInput.ControllerType >= ControllerType.Controller_1
-                             && newInput.ControllerType <= ControllerType.Controller_4)
+                        if (newInput.ControllerType >= ControllerType.GamePad1
+                             && newInput.ControllerType <= ControllerType.GamePad4)
                         {
                             ps.SetNextState(SelectionState.gamepad_confirm);
                         }

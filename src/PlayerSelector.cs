@@ -1031,7 +1031,7 @@ namespace Grand_Class_Melee
                                 {
                                     totals[i].Color = new Color(255, 50, 50);
                                 }
-                                lines[i] = new Line(linePos + new Vector2(-70, 27), linePos + new Vector2(70, 27), Color.White);
+                                lines[i] = new Line(linePos + new Vector2(-70, 27), linePos + new Vector2(70, 27), Color.White, 3);
                                 break;
                         }
                         scoringTypes[i].Color = Color.White;
@@ -2026,7 +2026,7 @@ namespace Grand_Class_Melee
                 for (int i = 0; i < totals.Length; i++)
                 {
                     totals[i].Draw(eTime, spriteBatch);
-                    lines[i].Draw(spriteBatch);
+                    lines[i].Draw(spriteBatch, transitionAlpha);
                 }
             }
             if (IsPrompting || CurrentState == SelectionState.waiting)
@@ -2054,11 +2054,11 @@ namespace Grand_Class_Melee
                     spriteBatch.Draw(blackout,
                         destRect,
                         new Rectangle(1024, 0, 256, 1024),
-                        new Color(0, 0, 0, (byte)(backgroundAlpha * transitionAlpha)));
+                        new Color(0, 0, 0, (int)(byte)(backgroundAlpha * transitionAlpha)));
                     spriteBatch.Draw(blackout,
                         destRect2,
                         new Rectangle(1024 + 256, 0, 256, 1024),
-                        new Color(0, 0, 0, (byte)(backgroundAlpha * transitionAlpha)));
+                        new Color(0, 0, 0, (int)(byte)(backgroundAlpha * transitionAlpha)));
                 }
                 else
                 {
@@ -2067,28 +2067,28 @@ namespace Grand_Class_Melee
                         spriteBatch.Draw(blackout,
                             destRect,
                             new Rectangle(256 * 2, 0, 256, 1024),
-                            new Color(0, 0, 0, (byte)(backgroundAlpha * transitionAlpha)));
+                            new Color(0, 0, 0, (int)(byte)(backgroundAlpha * transitionAlpha)));
                     }
                     else
                     {
                         spriteBatch.Draw(blackout,
                             destRect,
                             new Rectangle(0, 0, 256, 1024),
-                            new Color(0, 0, 0, (byte)(backgroundAlpha * transitionAlpha)));
+                            new Color(0, 0, 0, (int)(byte)(backgroundAlpha * transitionAlpha)));
                     }
                     if (isRightArrow)
                     {
                         spriteBatch.Draw(blackout,
                             destRect2,
                             new Rectangle(256 * 3, 0, 256, 1024),
-                            new Color(0, 0, 0, (byte)(backgroundAlpha * transitionAlpha)));
+                            new Color(0, 0, 0, (int)(byte)(backgroundAlpha * transitionAlpha)));
                     }
                     else
                     {
                         spriteBatch.Draw(blackout,
                             destRect2,
                             new Rectangle(256 * 1, 0, 256, 1024),
-                            new Color(0, 0, 0, (byte)(backgroundAlpha * transitionAlpha)));
+                            new Color(0, 0, 0, (int)(byte)(backgroundAlpha * transitionAlpha)));
                     }
                 }
                 for (int i = 0; i < prompts.Count; i++)
@@ -2103,7 +2103,7 @@ namespace Grand_Class_Melee
                         // CurrentPrompt chooses which of the four strings each MenuText shows. It
                         // is never negative while a timer is running, because a negative value
                         // zeroes the timers.
-                        drawPrompt.Draw(spriteBatch, offset, new Color(255, 255, 255, (byte)(alphas[i] * transitionAlpha)), CurrentPrompt);
+                        drawPrompt.Draw(spriteBatch, offset, new Color(255, 255, 255, (int)(byte)(alphas[i] * transitionAlpha)), CurrentPrompt);
                     }
                 }
             }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 
@@ -59,7 +58,7 @@ namespace Grand_Class_Melee {
         public override void Draw(GameTime gameTime, SpriteBatch spriteBatch) {
             ScreenManager.FadeBackBufferToBlack(TransitionAlpha / 2, spriteBatch);
             spriteBatch.Begin( SpriteSortMode.Deferred, BlendState.NonPremultiplied);
-            Color color = new Color(255, 255, 255, TransitionAlpha);
+            Color color = new Color(255, 255, 255, (int)TransitionAlpha);
             // Squaring the transition position gives an ease curve: the text moves slowly near its
             // resting place and fast near the edge.
             float pos = (float)Math.Pow(TransitionPosition,2);

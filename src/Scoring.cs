@@ -109,7 +109,7 @@ namespace Grand_Class_Melee
             return places;
         }
 
-        public static int GetScoreInt(ScoringType scoringType, int player_index)
+        public static int GetScoreInt(ScoringType scoringType, int player_index = 0)
         {
             // Returns -10000 for a player who is not playing.
             int team_index = PlayerManager.IsPlaying[player_index] - 1;

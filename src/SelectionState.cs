@@ -22,6 +22,8 @@ namespace Grand_Class_Melee
         computer_round_scoring,
         computer_end_game_scoring,
         computer_end_game_stats,
-        not_playing
+        not_playing,
+        Null,
+        cpu_playing
     }
 }

@@ -91,8 +91,8 @@ namespace Grand_Class_Melee
             Content = game.Content;
             m_sounds = new Dictionary<string, SoundEffect>();
             // Arrays are indexed by enum value and sized by each enum's count entry.
-            sounds = new SoundEffect[(int)GameSound.NumberOfGameSounds];
-            musicInstances = new SoundEffectInstance[(int)GameMusic.NumberOfGameMusic];
+            sounds = new SoundEffect[(int)GameSound.Count];
+            musicInstances = new SoundEffectInstance[(int)GameMusic.Count];
 
             currentSong = nextSong = GameMusic.None;
 

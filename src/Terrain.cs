@@ -1421,8 +1421,8 @@ namespace Grand_Class_Melee
 
             switch (biome)
             {
-                // The plain biome draws nothing here.
-                case Biome.Plain:
+                // The random biome draws nothing here.
+                case Biome.Random:
                     break;
                 case Biome.Wood:
                     {

@@ -250,12 +250,12 @@ namespace Grand_Class_Melee
         public static Texture2D GetGrassMoveTexture(TerrainType terrainType)
         {
             Biome biome = Options.CurrentBiome;
-            if (biome == Biome.None)
+            if (biome == Biome.Random)
             {
                 biome = Biome.Wood;
             }
 
-            // Biome.None is treated as Wood so the biome - 1 index is never -1.
+            // Biome.Random is treated as Wood so the biome - 1 index is never -1.
             Texture2D newTexture = terrainList[(int)terrainType, (int)biome - 1];
             if (newTexture == null)
             {
