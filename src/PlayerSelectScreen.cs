@@ -428,7 +428,7 @@ namespace Grand_Class_Melee
             int SentinelCount = 0;
             foreach (PlayerSelector ps in playerSelectors)
             {
-                if (ps.CurrentState != SelectionState.not_playing)
+                if (ps.CurrentState != SelectionState.not_playing && ps.CurrentState != SelectionState.join_game)
                 {
                     SentinelCount++;
                 }
@@ -539,7 +539,7 @@ namespace Grand_Class_Melee
                     // a row cannot take the same slot.
                     while (i < (Options.IsDemoMode ? 2 : (battleMode == BattleMode.Battle ? 4 : 1)))
                     {
-                        if (playerSelectors[i].CurrentState == SelectionState.not_playing && !playerSelectors[i].HasNextState)
+                        if ((playerSelectors[i].CurrentState == SelectionState.not_playing || playerSelectors[i].CurrentState == SelectionState.join_game) && !playerSelectors[i].HasNextState)
                         {
                             ps = playerSelectors[i];
                             break;
@@ -669,7 +669,7 @@ namespace Grand_Class_Melee
             int notReadyCount = 0;
             foreach (PlayerSelector ps in playerSelectors)
             {
-                if ((ps.CurrentState == SelectionState.not_playing 
+                if ((ps.CurrentState == SelectionState.not_playing || ps.CurrentState == SelectionState.join_game
                     || ps.CurrentState == SelectionState.cpu_playing
                      || ps.CurrentState == SelectionState.computer_round_scoring 
                      || ps.CurrentState == SelectionState.computer_end_game_scoring

@@ -363,9 +363,9 @@ namespace Grand_Class_Melee
 			else if (SelectedObject is MenuObject_option)
 			{
 				if (InputManager.IsActionTriggered(InputAction.Left))
-					(SelectedObject as MenuObject_option).OnLeft();
+					(SelectedObject as MenuObject_option).OnLeft(true);
 				else if (InputManager.IsActionTriggered(InputAction.Right))
-					(SelectedObject as MenuObject_option).OnRight();
+					(SelectedObject as MenuObject_option).OnRight(true);
 			}
 
 			if (newMenuItemIndex != SelectedIndex)

@@ -83,7 +83,7 @@ namespace Grand_Class_Melee
             Justified = justified;
             Scale = scale;
         }
-        public TextObject(string text, Vector2 position, Justified justified, float scale = 1)
+        public TextObject(string text, Vector2 position, Justified justified, float scale = 0.2f)
             : base(text)
         {
             Text = text;
