@@ -74,13 +74,15 @@ namespace Grand_Class_Melee
         }
 
         /// <summary>
-        /// Draws line index at Position + offset, or every line when index is -1.
+        /// Draws line index at Position + offset, or every line when index is -1. A block with no
+        /// lines (a button without a caption) draws nothing.
         /// </summary>
         public void Draw(SpriteBatch spriteBatch, Vector2 offset, Color color, int index)
         {
             if (index >= 0)
             {
-                DrawLine(spriteBatch, text[index], Position + offset, color);
+                if (index < text.Length)
+                    DrawLine(spriteBatch, text[index], Position + offset, color);
                 return;
             }
             for (int i = 0; i < text.Length; i++)

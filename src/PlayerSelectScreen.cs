@@ -764,6 +764,14 @@ namespace Grand_Class_Melee
                         {
                             if (playerSelectors[i].CurrentState == SelectionState.waiting)
                             {
+                                // A player who joined after round 1 is added as in the first
+                                // round, with no second ability.
+                                if (PlayerManager.IsPlaying[i] <= 0)
+                                {
+                                    PlayerManager.AddPlayer(new Player((PlayerIndex)i, playerSelectors[i].Input.ControllerType, ScreenManager.Random.Next()), playerSelectors[i].CurrentTeam);
+                                    PlayerManager.Player((PlayerIndex)i).StartRound(playerSelectors[i].CurrentJob, null);
+                                    continue;
+                                }
                                 var ply = PlayerManager.Player((PlayerIndex)i);
                                 var job = playerSelectors[i].CurrentJob;
                                 var ability = playerSelectors[i].CurrentAbility;

@@ -498,13 +498,13 @@ namespace Grand_Class_Melee
                         }
                         left_arrow.Enabled = false;
                         right_arrow.Enabled = false;
-                        // Only later rounds have a second ability to list. The first round goes
-                        // through team_select instead.
-                        if (!ScreenManager.Is_First_Round)
+                        // Only later rounds have a second ability to list. The first round, and a
+                        // player who joined after it, go through team_select instead.
+                        if (secondary_abilities.Count > 0)
                         {
                             abilitytext.SetSecondary(CurrentAbility.Name);
                         }
-                        if (ScreenManager.Is_First_Round)
+                        if (ScreenManager.Is_First_Round || secondary_abilities.Count == 0)
                         {
                             // The team choice is applied to the background only once the player is
                             // ready.
@@ -907,9 +907,10 @@ namespace Grand_Class_Melee
             //Jobs & Abilities
             System.Collections.Generic.List<Job> jobs = new System.Collections.Generic.List<Job>();
             System.Collections.Generic.List<Ability> abilities = new System.Collections.Generic.List<Ability>();
-            // The first round offers every job of the start round. Later rounds offer the jobs
-            // that follow the player's current job, or the same job again if none follow.
-            if (ScreenManager.Is_First_Round)
+            // The first round, and a player joining in a later round, get every job of the start
+            // round. Later rounds offer the jobs that follow the player's current job, or the
+            // same job again if none follow.
+            if (ScreenManager.Is_First_Round || PlayerManager.IsPlaying[playerIndex] <= 0)
             {
                 jobs = JobManager.GetAllJobsFromRound(ScreenManager.StartRound);
             }
@@ -1344,8 +1345,12 @@ namespace Grand_Class_Melee
                                 else
                                 {
                                     // Rebind starts from empty maps. Each slot is then filled one
-                                    // by one in Update.
+                                    // by one in Update; Ok, Cancel, Menu and ExitGame keep their
+                                    // keys, so the device can still confirm and back out.
+                                    Input.ActionMap[] previousMaps = Input.ActionMaps;
                                     Input.ClearActionMaps();
+                                    for (int i = (int)InputAction.Ok; i <= (int)InputAction.ExitGame; i++)
+                                        Input.ActionMaps[i] = previousMaps[i];
                                     SetNextState(SelectionState.input_select);
 
                                 }
@@ -1505,7 +1510,9 @@ namespace Grand_Class_Melee
                             }
                             else
                             {
-                                if (ScreenManager.Is_First_Round)
+                                // A player who joined after round 1 has no earlier abilities and
+                                // no team yet, so picks a team as in the first round.
+                                if (ScreenManager.Is_First_Round || secondary_abilities.Count == 0)
                                 {
                                     SetNextState(SelectionState.team_select);
                                 }
@@ -1711,7 +1718,7 @@ namespace Grand_Class_Melee
                         {
                             // Cancel from waiting goes back to the previous step for the current
                             // round type.
-                            if (ScreenManager.Is_First_Round)
+                            if (ScreenManager.Is_First_Round || secondary_abilities.Count == 0)
                             {
                                 SetNextState(SelectionState.team_select);
                             }

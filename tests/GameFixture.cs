@@ -18,7 +18,11 @@ public class TestGame : GrandClassGame
     static readonly List<Keys> keyboard = (List<Keys>)typeof(Keyboard)
         .GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
     TimeSpan total;
+    int frame;
 
+    /// <summary>
+    /// Draws one frame in 30: a few screens move on in Draw, and software rendering is slow.
+    /// </summary>
     public void Frames(int count)
     {
         for (int i = 0; i < count; i++)
@@ -26,7 +30,8 @@ public class TestGame : GrandClassGame
             total += TimeSpan.FromMilliseconds(16);
             GameTime time = new GameTime(total, TimeSpan.FromMilliseconds(16));
             Update(time);
-            Draw(time);
+            if (++frame % 30 == 0)
+                Draw(time);
         }
     }
 
@@ -35,6 +40,14 @@ public class TestGame : GrandClassGame
         keyboard.AddRange(keys);
         Frames(1);
         keyboard.RemoveAll(keys.Contains);
+        Frames(1);
+    }
+
+    public void Hold(Keys key, int frames)
+    {
+        keyboard.Add(key);
+        Frames(frames);
+        keyboard.Remove(key);
         Frames(1);
     }
 

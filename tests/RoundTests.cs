@@ -1,0 +1,159 @@
+using System;
+using System.Linq;
+using Grand_Class_Melee;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+/// <summary>
+/// Rounds in the arena: the fight itself, its end and the scores between rounds.
+/// </summary>
+[Collection("Game")]
+public class RoundTests : IDisposable
+{
+    readonly TestGame game;
+
+    public RoundTests(GameFixture fixture)
+    {
+        game = fixture.Game;
+        ScreenManager.ResetGame();
+    }
+
+    public void Dispose()
+    {
+        Options.RoundLength = 120000;
+        ScreenManager.DynamicZoom = true;
+    }
+
+    /// <summary>
+    /// Two players of the Default tree on open ground, as PlayerSelectScreen starts them, and the
+    /// round screen over them with its count-down done.
+    /// </summary>
+    GameplayScreen Arena(string firstJob, string secondJob, int secondTeam, Vector3 first, Vector3 second)
+    {
+        Job job;
+        PlayerManager.AddPlayer(new Player(PlayerIndex.One, ControllerType.Keyboard, 1), 0);
+        JobManager.GetJob(firstJob, out job);
+        PlayerManager.Player(PlayerIndex.One).StartRound(job, null);
+        PlayerManager.AddPlayer(new Player(PlayerIndex.Two, ControllerType.GamePad1, 2), secondTeam);
+        JobManager.GetJob(secondJob, out job);
+        PlayerManager.Player(PlayerIndex.Two).StartRound(job, null);
+        PlayerManager.Player(PlayerIndex.One).Position = first;
+        PlayerManager.Player(PlayerIndex.Two).Position = second;
+
+        Options.CurrentBiome = Biome.Wood;
+        Terrain terrain = new Terrain();
+        terrain.LoadContent(null);
+        terrain.ResetTerrain();
+        GameplayScreen screen = new GameplayScreen(terrain);
+        game.Show(screen);
+        return screen;
+    }
+
+    Player One { get { return PlayerManager.Player(PlayerIndex.One); } }
+    Player Two { get { return PlayerManager.Player(PlayerIndex.Two); } }
+
+    [Fact]
+    public void ArrowKeysMoveTheKeyboardPlayer()
+    {
+        Arena("Squire", "Apprentice", 1, new Vector3(300, 300, 0), new Vector3(900, 300, 0));
+        float x = One.Position.X;
+        game.Hold(Keys.Right, 30);
+        Assert.True(One.Position.X > x + 30);
+        Assert.Equal(Direction.Right, One.Direction);
+    }
+
+    [Fact]
+    public void SlashHurtsAnEnemyInReachButNotATeammate()
+    {
+        Arena("Squire", "Apprentice", 1, new Vector3(600, 300, 0), new Vector3(600, 330, 0));
+        One.Direction = Direction.Down;
+        game.Press(Keys.X);
+        game.Frames(20);
+        Assert.Equal(Two.Stamina - One.Attack, Two.Health);
+        Assert.Equal(One.Attack, One.Score(ScoringMetric.damage_done));
+
+        ScreenManager.ResetGame();
+        Arena("Squire", "Apprentice", 0, new Vector3(600, 300, 0), new Vector3(600, 330, 0));
+        One.Direction = Direction.Down;
+        game.Press(Keys.X);
+        game.Frames(20);
+        Assert.Equal(Two.Stamina, Two.Health);
+    }
+
+    [Fact]
+    public void FireBoltFliesAndBurnsTheEnemyItMeets()
+    {
+        GameplayScreen screen = Arena("Squire", "Apprentice", 1, new Vector3(400, 300, 0), new Vector3(700, 300, 0));
+        One.Direction = Direction.Right;
+        game.Press(Keys.S);
+        Assert.Equal(PlayerState.Casting, One.PlayerState);
+        game.Frames(120);
+        Assert.Equal(Two.Stamina - 2, Two.Health);
+        Assert.True(One.Cooldown_timer_primary > 0);
+    }
+
+    [Fact]
+    public void HasteSpeedsUpOnlyItsCaster()
+    {
+        Arena("Apprentice", "Squire", 1, new Vector3(400, 300, 0), new Vector3(700, 300, 0));
+        double speed = One.Speed, other = Two.Speed;
+        game.Press(Keys.S);
+        Assert.True(One.Speed > speed);
+        Assert.Equal(other, Two.Speed);
+    }
+
+    [Fact]
+    public void CameraHoldsTheLivingPlayersOrTheWholeArena()
+    {
+        Arena("Squire", "Apprentice", 1, new Vector3(600, 350, 0), new Vector3(700, 380, 0));
+        game.Frames(2);
+        Assert.Equal(ZoomMode.Half, GameplayScreen.ZoomMode);
+        Two.Position = new Vector3(1150, 650, 0);
+        One.Position = new Vector3(100, 100, 0);
+        game.Frames(2);
+        Assert.Equal(ZoomMode.Full, GameplayScreen.ZoomMode);
+        ScreenManager.DynamicZoom = false;
+        Two.Position = new Vector3(700, 380, 0);
+        One.Position = new Vector3(600, 350, 0);
+        game.Frames(2);
+        Assert.Equal(ZoomMode.Full, GameplayScreen.ZoomMode);
+    }
+
+    [Fact]
+    public void RoundEndsWhenTheTimeIsUp()
+    {
+        Options.RoundLength = 3000;
+        Arena("Squire", "Apprentice", 1, new Vector3(200, 200, 0), new Vector3(1000, 600, 0));
+        game.Frames(100);
+        Assert.Null(game.Screen<RoundOverScreen>());
+        game.Frames(60);
+        Assert.NotNull(game.Screen<RoundOverScreen>());
+        Assert.Equal(1, ScreenManager.Round);
+        Assert.True(One.NotDead && Two.NotDead);
+    }
+
+    [Fact]
+    public void KnockOutEndsTheRoundAndPlayerSelectScoresIt()
+    {
+        Scoring.battleMode = BattleMode.Battle;
+        Arena("Squire", "Apprentice", 1, new Vector3(600, 300, 0), new Vector3(600, 330, 0));
+        One.Direction = Direction.Down;
+        for (int i = 0; i < 6 && game.Screen<RoundOverScreen>() == null; i++)
+        {
+            Two.Position = new Vector3(600, 330, 0);
+            game.Press(Keys.X);
+            game.Frames(60);
+        }
+        Assert.NotNull(game.Screen<RoundOverScreen>());
+        Assert.False(Two.NotDead);
+
+        game.Frames(600);
+        Assert.NotNull(game.Screen<PlayerSelectScreen>());
+        Assert.Equal(1, Scoring.GetMetrics(ScoringMetric.kills, 0));
+        Assert.Equal(1, Scoring.GetMetrics(ScoringMetric.deaths, 1));
+        int expected = Scoring.ScoreWeights(ScoringType.Survived) + Scoring.ScoreWeights(ScoringType.PerKill) + Scoring.ScoreWeights(ScoringType.TopDamage);
+        Assert.Equal(expected, Scoring.GetScoreInt(ScoringType.Total, 0));
+        Assert.Equal(Scoring.ScoreWeights(ScoringType.PerDeath), Scoring.GetScoreInt(ScoringType.Total, 1));
+    }
+}

@@ -1,0 +1,167 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using Grand_Class_Melee;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Steamworks;
+using Xunit;
+
+/// <summary>
+/// What the game keeps on the platform: ranked leaderboards, achievements and stats, workshop
+/// and custom class trees.
+/// </summary>
+[Collection("Game")]
+public class SteamTests
+{
+    readonly TestGame game;
+
+    public SteamTests(GameFixture fixture)
+    {
+        game = fixture.Game;
+    }
+
+    void Step(Keys key)
+    {
+        game.Press(key);
+        game.Frames(125);
+    }
+
+    [Fact]
+    public void RankedGameSubmitsItsScoreToTheLeaderboard()
+    {
+        Options.RoundLength = 1000;
+        try
+        {
+            ScreenManager.ResetGame();
+            MainMenuScreen.battle = BattleMode.RankedFFA;
+            game.Show(new PlayerSelectScreen(BattleMode.RankedFFA));
+            Step(Keys.Enter);
+            Step(Keys.Enter);
+            Step(Keys.Enter);
+            Step(Keys.Enter);
+            Step(Keys.Enter);
+            Assert.NotNull(game.Screen<GameplayScreen>());
+            Assert.All(PlayerManager.EveryCPU, cpu => Assert.Equal(Difficulty.Crazy, cpu.Difficulty));
+            for (int i = 0; i < 100 && game.Screen<RoundOverScreen>() == null; i++)
+                game.Frames(10);
+            // The rounds in between play the same way; the last one ends the game.
+            ScreenManager.Round = 8;
+            for (int i = 0; i < 100 && game.Screen<PlayerSelectScreen>() == null; i++)
+                game.Frames(10);
+            int score = Scoring.GetScoreInt(ScoringType.endgame, 0);
+
+            for (int i = 0; i < 8 && game.Screen<MessageBoxScreen>() == null; i++)
+                Step(Keys.Enter);
+            Step(Keys.Left);
+            Step(Keys.Enter);
+            Step(Keys.Left);
+            Step(Keys.Enter);
+            game.Frames(60);
+
+            List<LeaderboardInfo> rows;
+            Assert.True(SteamScript.GetLeaderboard(out rows));
+            Assert.Equal(score, rows[0].Score);
+            Assert.Equal(Environment.UserName, rows[0].Name);
+        }
+        finally
+        {
+            Options.RoundLength = 120000;
+            MainMenuScreen.battle = BattleMode.Battle;
+        }
+    }
+
+    [Fact]
+    public void UntouchedRoundWinIsAnAchievementAndKillsAreStored()
+    {
+        ScreenManager.ResetGame();
+        Job job;
+        Terrain terrain = new Terrain();
+        Options.CurrentBiome = Biome.Wood;
+        terrain.LoadContent(null);
+        terrain.ResetTerrain();
+        PlayerManager.AddPlayer(new Player(PlayerIndex.One, ControllerType.Keyboard, 1), 0);
+        JobManager.GetJob("Squire", out job);
+        PlayerManager.Player(PlayerIndex.One).StartRound(job, null);
+        PlayerManager.AddPlayer(new Player(PlayerIndex.Two, ControllerType.GamePad1, 2), 1);
+        JobManager.GetJob("Apprentice", out job);
+        PlayerManager.Player(PlayerIndex.Two).StartRound(job, null);
+        PlayerManager.Player(PlayerIndex.One).Position = new Vector3(600, 300, 0);
+        PlayerManager.Player(PlayerIndex.One).Direction = Direction.Down;
+        game.Show(new GameplayScreen(terrain));
+        int kills;
+        SteamUserStats.GetStat("Kills", out kills);
+
+        for (int i = 0; i < 6 && game.Screen<RoundOverScreen>() == null; i++)
+        {
+            PlayerManager.Player(PlayerIndex.Two).Position = new Vector3(600, 330, 0);
+            game.Press(Keys.X);
+            game.Frames(60);
+        }
+        game.Frames(600);
+        Assert.NotNull(game.Screen<PlayerSelectScreen>());
+
+        bool achieved;
+        SteamUserStats.GetAchievement(Achievement.UNTOUCHABLE.ToString(), out achieved);
+        Assert.True(achieved);
+        int stored;
+        SteamUserStats.GetStat("Kills", out stored);
+        Assert.Equal(kills + 1, stored);
+    }
+
+    [Fact]
+    public void SubscribedWorkshopZipLoadsAsAClassTree()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "gcm-workshop-test");
+        Directory.CreateDirectory(folder);
+        string zip = Path.Combine(folder, "Hammers.zip");
+        File.Delete(zip);
+        using (ZipArchive archive = ZipFile.Open(zip, ZipArchiveMode.Create))
+        using (StreamWriter writer = new StreamWriter(archive.CreateEntry("Hammers.gcm").Open()))
+            writer.Write(File.ReadAllLines("Content/Data/default.gcm")[0] + "\nSmith\tMilitia\tMelee\t6\tAverage\tStaff\t\t0\tForge\tStrikes hard.\tMelee1\tPassive\n");
+        Environment.SetEnvironmentVariable("GCM_WORKSHOP_FOLDER", folder);
+        try
+        {
+            new SteamScript();
+            game.Frames(2);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GCM_WORKSHOP_FOLDER", null);
+        }
+
+        Assert.True(File.Exists("Content/Data/Workshop/Hammers/Hammers.gcm"));
+        Job smith;
+        Assert.True(JobManager.GetJob("Smith", out smith));
+        Assert.Equal("Forge", smith.Ability.Name);
+        JobManager.SetTreeActive(false, "Hammers");
+    }
+
+    [Fact]
+    public void CustomTreeLoadsWithItsOwnCostume()
+    {
+        File.WriteAllText("Content/Data/Custom/custom.gcm", File.ReadAllLines("Content/Data/default.gcm")[0]
+            + "\nHermit\tHermit\tMagic\t5\tSlow\tStaff\t\t0\tMeditate\tRests a while.\tHealth1\tPassive\n");
+        using (FileStream png = File.Create("Content/Data/Custom/Hermit.png"))
+            new Microsoft.Xna.Framework.Graphics.Texture2D(game.GraphicsDevice, 32, 18).SaveAsPng(png, 32, 18);
+        try
+        {
+            JobManager.LoadCustomJobs();
+            JobManager.SetTreeActive(false, "Custom");
+            JobManager.SetTreeActive(true, "Custom");
+
+            Job hermit;
+            Assert.True(JobManager.GetJob("Hermit", out hermit));
+            Assert.Equal(32, hermit.BaseTexture.Width);
+            Assert.Contains(hermit, JobManager.GetAllJobsFromRound(0));
+        }
+        finally
+        {
+            JobManager.SetTreeActive(false, "Custom");
+            File.Delete("Content/Data/Custom/custom.gcm");
+            File.Delete("Content/Data/Custom/Hermit.png");
+        }
+    }
+}
