@@ -82,6 +82,21 @@ public class RoundTests : IDisposable
     }
 
     [Fact]
+    public void BladesThatMeetThrowBothFightersBack()
+    {
+        Arena("Squire", "Apprentice", 1, new Vector3(600, 300, 0), new Vector3(600, 340, 0));
+        One.Direction = Direction.Down;
+        Two.Direction = Direction.Up;
+        Two.TryAttack();
+        game.Press(Keys.X);
+        game.Frames(4);
+        Assert.Equal(PlayerState.Parry, One.PlayerState);
+        Assert.Equal(PlayerState.Parry, Two.PlayerState);
+        Assert.Equal(One.Stamina, One.Health);
+        Assert.Equal(Two.Stamina, Two.Health);
+    }
+
+    [Fact]
     public void FireBoltFliesAndBurnsTheEnemyItMeets()
     {
         GameplayScreen screen = Arena("Squire", "Apprentice", 1, new Vector3(400, 300, 0), new Vector3(700, 300, 0));
