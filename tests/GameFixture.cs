@@ -51,6 +51,16 @@ public class TestGame : GrandClassGame
         Frames(1);
     }
 
+    /// <summary>
+    /// Runs frames until the screen is open, at most 30 s of game time.
+    /// </summary>
+    public T Await<T>() where T : GameScreen
+    {
+        for (int i = 0; i < 180 && Screen<T>() == null; i++)
+            Frames(10);
+        return Screen<T>();
+    }
+
     public T Screen<T>() where T : GameScreen
     {
         return ScreenManager.GetScreens().OfType<T>().LastOrDefault();

@@ -115,9 +115,9 @@ public class PlayerSelectTests
             Step(Keys.Down);
             Step(Keys.Enter);
             Assert.Equal(0, PlayerManager.IsPlaying[0]);
-            game.Frames(800);
+            game.Await<RoundOverScreen>();
+            Assert.NotNull(game.Await<PlayerSelectScreen>());
             Assert.Equal(1, ScreenManager.Round);
-            Assert.NotNull(game.Screen<PlayerSelectScreen>());
 
             Step(Keys.Enter);
             Step(Keys.Enter);
@@ -145,9 +145,9 @@ public class PlayerSelectTests
             JoinAndBeReady();
             Step(Keys.Enter);
             Step(Keys.Enter);
-            game.Frames(800);
+            game.Await<RoundOverScreen>();
+            Assert.NotNull(game.Await<PlayerSelectScreen>());
             Assert.True(ScreenManager.Is_Last_Round);
-            Assert.NotNull(game.Screen<PlayerSelectScreen>());
             Step(Keys.Enter);
             Step(Keys.Enter);
             // The CPUs' result panels take turns; the start waits until none is changing.

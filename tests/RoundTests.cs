@@ -163,8 +163,7 @@ public class RoundTests : IDisposable
         Assert.NotNull(game.Screen<RoundOverScreen>());
         Assert.False(Two.NotDead);
 
-        game.Frames(600);
-        Assert.NotNull(game.Screen<PlayerSelectScreen>());
+        Assert.NotNull(game.Await<PlayerSelectScreen>());
         Assert.Equal(1, Scoring.GetMetrics(ScoringMetric.kills, 0));
         Assert.Equal(1, Scoring.GetMetrics(ScoringMetric.deaths, 1));
         int expected = Scoring.ScoreWeights(ScoringType.Survived) + Scoring.ScoreWeights(ScoringType.PerKill) + Scoring.ScoreWeights(ScoringType.TopDamage);

@@ -45,12 +45,10 @@ public class SteamTests
             Step(Keys.Enter);
             Assert.NotNull(game.Screen<GameplayScreen>());
             Assert.All(PlayerManager.EveryCPU, cpu => Assert.Equal(Difficulty.Crazy, cpu.Difficulty));
-            for (int i = 0; i < 100 && game.Screen<RoundOverScreen>() == null; i++)
-                game.Frames(10);
+            game.Await<RoundOverScreen>();
             // The rounds in between play the same way; the last one ends the game.
             ScreenManager.Round = 8;
-            for (int i = 0; i < 100 && game.Screen<PlayerSelectScreen>() == null; i++)
-                game.Frames(10);
+            Assert.NotNull(game.Await<PlayerSelectScreen>());
             int score = Scoring.GetScoreInt(ScoringType.endgame, 0);
 
             for (int i = 0; i < 8 && game.Screen<MessageBoxScreen>() == null; i++)
@@ -100,8 +98,7 @@ public class SteamTests
             game.Press(Keys.X);
             game.Frames(60);
         }
-        game.Frames(600);
-        Assert.NotNull(game.Screen<PlayerSelectScreen>());
+        Assert.NotNull(game.Await<PlayerSelectScreen>());
 
         bool achieved;
         SteamUserStats.GetAchievement(Achievement.UNTOUCHABLE.ToString(), out achieved);
