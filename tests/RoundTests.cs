@@ -3,6 +3,7 @@ using System.Linq;
 using Grand_Class_Melee;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
+using Steamworks;
 using Xunit;
 
 /// <summary>
@@ -149,11 +150,13 @@ public class RoundTests : IDisposable
     }
 
     [Fact]
-    public void KnockOutEndsTheRoundAndPlayerSelectScoresIt()
+    public void KnockOutEndsTheRoundAndPlayerSelectScoresItAndItsAchievements()
     {
         Scoring.battleMode = BattleMode.Battle;
         Arena("Squire", "Apprentice", 1, new Vector3(600, 300, 0), new Vector3(600, 330, 0));
         One.Direction = Direction.Down;
+        int kills;
+        SteamUserStats.GetStat("Kills", out kills);
         for (int i = 0; i < 6 && game.Screen<RoundOverScreen>() == null; i++)
         {
             Two.Position = new Vector3(600, 330, 0);
@@ -169,5 +172,13 @@ public class RoundTests : IDisposable
         int expected = Scoring.ScoreWeights(ScoringType.Survived) + Scoring.ScoreWeights(ScoringType.PerKill) + Scoring.ScoreWeights(ScoringType.TopDamage);
         Assert.Equal(expected, Scoring.GetScoreInt(ScoringType.Total, 0));
         Assert.Equal(Scoring.ScoreWeights(ScoringType.PerDeath), Scoring.GetScoreInt(ScoringType.Total, 1));
+
+        // An untouched round win is an achievement, and the kill is stored with the stats.
+        bool achieved;
+        SteamUserStats.GetAchievement(Achievement.UNTOUCHABLE.ToString(), out achieved);
+        Assert.True(achieved);
+        int stored;
+        SteamUserStats.GetStat("Kills", out stored);
+        Assert.Equal(kills + 1, stored);
     }
 }

@@ -9,10 +9,6 @@ using Xunit;
 [Collection("Game")]
 public class RuleTests
 {
-    public RuleTests(GameFixture fixture)
-    {
-    }
-
     [Fact]
     public void KeyboardDefaultsBindEveryActionTheScreensRead()
     {

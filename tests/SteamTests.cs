@@ -10,8 +10,7 @@ using Steamworks;
 using Xunit;
 
 /// <summary>
-/// What the game keeps on the platform: ranked leaderboards, achievements and stats, workshop
-/// and custom class trees.
+/// What the game keeps on the platform: ranked leaderboards, workshop and custom class trees.
 /// </summary>
 [Collection("Game")]
 public class SteamTests
@@ -69,43 +68,6 @@ public class SteamTests
             Options.RoundLength = 120000;
             MainMenuScreen.battle = BattleMode.Battle;
         }
-    }
-
-    [Fact]
-    public void UntouchedRoundWinIsAnAchievementAndKillsAreStored()
-    {
-        ScreenManager.ResetGame();
-        Job job;
-        Terrain terrain = new Terrain();
-        Options.CurrentBiome = Biome.Wood;
-        terrain.LoadContent(null);
-        terrain.ResetTerrain();
-        PlayerManager.AddPlayer(new Player(PlayerIndex.One, ControllerType.Keyboard, 1), 0);
-        JobManager.GetJob("Squire", out job);
-        PlayerManager.Player(PlayerIndex.One).StartRound(job, null);
-        PlayerManager.AddPlayer(new Player(PlayerIndex.Two, ControllerType.GamePad1, 2), 1);
-        JobManager.GetJob("Apprentice", out job);
-        PlayerManager.Player(PlayerIndex.Two).StartRound(job, null);
-        PlayerManager.Player(PlayerIndex.One).Position = new Vector3(600, 300, 0);
-        PlayerManager.Player(PlayerIndex.One).Direction = Direction.Down;
-        game.Show(new GameplayScreen(terrain));
-        int kills;
-        SteamUserStats.GetStat("Kills", out kills);
-
-        for (int i = 0; i < 6 && game.Screen<RoundOverScreen>() == null; i++)
-        {
-            PlayerManager.Player(PlayerIndex.Two).Position = new Vector3(600, 330, 0);
-            game.Press(Keys.X);
-            game.Frames(60);
-        }
-        Assert.NotNull(game.Await<PlayerSelectScreen>());
-
-        bool achieved;
-        SteamUserStats.GetAchievement(Achievement.UNTOUCHABLE.ToString(), out achieved);
-        Assert.True(achieved);
-        int stored;
-        SteamUserStats.GetStat("Kills", out stored);
-        Assert.Equal(kills + 1, stored);
     }
 
     [Fact]
