@@ -113,7 +113,8 @@ namespace Grand_Class_Melee
         }
 
         /// <summary>
-        /// Movement and facing, the two attacks and the two abilities, as the CPUs use them.
+        /// Movement and facing, the two attacks and the two abilities, as the CPUs use them: a button
+        /// casts only an ability whose trigger is Active, the others fire from their own events.
         /// </summary>
         private static void HandlePlayerInput(Player player, Input input)
         {
@@ -122,9 +123,9 @@ namespace Grand_Class_Melee
                 player.TryAttack();
             if (input.IsActionTriggered(InputAction.Thrust))
                 player.TryThrust();
-            if (input.IsActionTriggered(InputAction.Primary))
+            if (input.IsActionTriggered(InputAction.Primary) && player.Ability_Primary.Trigger == Trigger.Active)
                 player.Ability_Primary.BeginCasting(player.PlayerIndex, true);
-            if (input.IsActionTriggered(InputAction.Secondary))
+            if (input.IsActionTriggered(InputAction.Secondary) && player.Ability_Secondary.Trigger == Trigger.Active)
                 player.Ability_Secondary.BeginCasting(player.PlayerIndex, false);
         }
 

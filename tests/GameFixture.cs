@@ -21,7 +21,8 @@ public class TestGame : GrandClassGame
     int frame;
 
     /// <summary>
-    /// Draws one frame in 30: a few screens move on in Draw, and software rendering is slow.
+    /// Draws one frame in 30: a few screens move on in Draw, and software rendering is slow. Each
+    /// frame lets finished sounds go first, as Game.Tick does.
     /// </summary>
     public void Frames(int count)
     {
@@ -29,6 +30,7 @@ public class TestGame : GrandClassGame
         {
             total += TimeSpan.FromMilliseconds(16);
             GameTime time = new GameTime(total, TimeSpan.FromMilliseconds(16));
+            FrameworkDispatcher.Update();
             Update(time);
             if (++frame % 30 == 0)
                 Draw(time);

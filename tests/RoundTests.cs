@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Grand_Class_Melee;
 using Microsoft.Xna.Framework;
@@ -27,15 +28,16 @@ public class RoundTests : IDisposable
     }
 
     /// <summary>
-    /// Two players of the Default tree on open ground, as PlayerSelectScreen starts them, and the
-    /// round screen over them with its count-down done.
+    /// Two players on open ground, as PlayerSelectScreen starts them, the first with the second
+    /// ability chosen for it from round 2 on, and the round screen over them with its count-down
+    /// done.
     /// </summary>
-    GameplayScreen Arena(string firstJob, string secondJob, int secondTeam, Vector3 first, Vector3 second)
+    GameplayScreen Arena(string firstJob, string secondJob, int secondTeam, Vector3 first, Vector3 second, string secondAbility = null)
     {
         Job job;
         PlayerManager.AddPlayer(new Player(PlayerIndex.One, ControllerType.Keyboard, 1), 0);
         JobManager.GetJob(firstJob, out job);
-        PlayerManager.Player(PlayerIndex.One).StartRound(job, null);
+        PlayerManager.Player(PlayerIndex.One).StartRound(job, secondAbility == null ? null : JobManager.GetAbility(secondAbility));
         PlayerManager.AddPlayer(new Player(PlayerIndex.Two, ControllerType.GamePad1, 2), secondTeam);
         JobManager.GetJob(secondJob, out job);
         PlayerManager.Player(PlayerIndex.Two).StartRound(job, null);
@@ -107,6 +109,75 @@ public class RoundTests : IDisposable
         game.Frames(120);
         Assert.Equal(Two.Stamina - 2, Two.Health);
         Assert.True(One.Cooldown_timer_primary > 0);
+    }
+
+    /// <summary>
+    /// What the game prints while the action runs.
+    /// </summary>
+    static string Log(Action action)
+    {
+        StringWriter log = new StringWriter();
+        TextWriter console = Console.Out;
+        Console.SetOut(log);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return log.ToString();
+    }
+
+    [Fact]
+    public void SecondaryCastsOnlyTheSecondAbilityChosenOnPlayerSelect()
+    {
+        Arena("Squire", "Apprentice", 1, new Vector3(400, 300, 0), new Vector3(700, 300, 0));
+        Assert.DoesNotContain("was not found", Log(() => game.Press(Keys.A)));
+        Assert.Equal(PlayerState.Idle, One.PlayerState);
+
+        ScreenManager.ResetGame();
+        Arena("Squire", "Apprentice", 1, new Vector3(400, 300, 0), new Vector3(700, 300, 0), "Haste");
+        double speed = One.Speed;
+        game.Press(Keys.A);
+        Assert.True(One.Speed > speed);
+    }
+
+    /// <summary>
+    /// A custom tree whose jobs lunge, spin and heal around them: the lunge's blow lands in front,
+    /// below the reach of the blade, and every effect the techniques and the aura name is found.
+    /// </summary>
+    [Fact]
+    public void CustomTechniquesAndAurasShowTheirEffectsAndTheLungeHurts()
+    {
+        File.WriteAllText("Content/Data/Custom/techniques.gcm", File.ReadAllLines("Content/Data/default.gcm")[0]
+            + "\nLunger\tSquire\tMelee\t6\tAverage\tSword\t\t0\tLunge\tLunges.\tMelee1\tActive\tBigblow1\t-1\t5\tNone\tEnemy\tNone\tLunge"
+            + "\nSpinner\tSquire\tMelee\t6\tAverage\tSword\t\t0\tWhirlwind\tSpins.\tMelee1\tActive\tBigblow1\t-1\t5\tNone\tEnemy\tNone\tWhirlwind"
+            + "\nHealer\tApprentice\tMagic\t6\tAverage\tStaff\t\t0\tHealing Aura\tHeals.\tHealth1\tActive\tPillarheal\t0\t10\tNone\tSelf\tNone\tNone\t\t\t\t\t\tHealingAura\t10\n");
+        try
+        {
+            JobManager.LoadCustomJobs();
+            JobManager.SetTreeActive(false, "Custom");
+            JobManager.SetTreeActive(true, "Custom");
+            Arena("Lunger", "Healer", 1, new Vector3(400, 300, 0), new Vector3(500, 320, 0), "Whirlwind");
+            One.Direction = Direction.Right;
+            string log = Log(() =>
+            {
+                game.Press(Keys.S);
+                game.Frames(30);
+                Assert.Equal(Two.Stamina - One.Attack, Two.Health);
+                game.Press(Keys.A);
+                Two.Ability_Primary.BeginCasting(PlayerIndex.Two, true);
+                game.Frames(30);
+            });
+            Assert.DoesNotContain("was not found", log);
+        }
+        finally
+        {
+            JobManager.SetTreeActive(false, "Custom");
+            File.Delete("Content/Data/Custom/techniques.gcm");
+        }
     }
 
     [Fact]
