@@ -14,6 +14,15 @@ namespace Grand_Class_Melee
     internal class ClassTreeScreen : MenuScreen
     {
         private String treeName;
+        private Dictionary<int, List<Job>> jobsPerRound;
+
+        /// <summary>
+        /// The one tree to show, or null for "Current", the active trees together.
+        /// </summary>
+        private String WalkedTree
+        {
+            get { return treeName == "Current" ? null : treeName; }
+        }
         private List<Line> lines = new List<Line>();
         private Dictionary<int, List<MenuObject_classtree>> m_roundObjects = new Dictionary<int, List<MenuObject_classtree>>();
         private Point currentSelection = Point.Zero;
@@ -55,9 +64,10 @@ namespace Grand_Class_Melee
             m_roundObjects = new Dictionary<int, List<MenuObject_classtree>>();
             Dictionary<String, List<Vector2>> jobPositions = new Dictionary<String, List<Vector2>>();
             List<Job> jobs = new List<Job>();
+            jobsPerRound = JobManager.CalculateJobsPerRound(WalkedTree);
 
             //Create the menu objects
-            foreach (KeyValuePair<int, List<Job>> pair in JobManager.JobsPerRound)
+            foreach (KeyValuePair<int, List<Job>> pair in jobsPerRound)
             {
                 List<Job> roundJobs = pair.Value;
                 // Placer is the horizontal slot in tenths of the usable width; it starts at one so
@@ -118,7 +128,7 @@ namespace Grand_Class_Melee
 
                     // Round 0 sits near the bottom, and each later round climbs by an equal share
                     // of the height minus 200.
-                    Vector2 objPos = new Vector2((Window.Width - 116) / 10 * placer, 50 + Window.Height - (Window.Height - 200) / JobManager.RoundCount * pair.Key - 150);
+                    Vector2 objPos = new Vector2((Window.Width - 116) / 10 * placer, 50 + Window.Height - (Window.Height - 200) / jobsPerRound.Count * pair.Key - 150);
                     MenuObject_classtree menu = new MenuObject_classtree(
                         objPos,
                         fontScale,
@@ -164,10 +174,10 @@ namespace Grand_Class_Melee
             //Create the lines
             foreach (Job j in jobs)
             {
-                foreach (Job nextJobs in JobManager.GetNextJobs(j.Name))
+                foreach (Job nextJobs in JobManager.GetNextJobs(j.Name, WalkedTree))
                 {
                     Job nextJob;
-                    if (JobManager.GetJob(nextJobs.Name, out nextJob) && jobPositions.ContainsKey(j.Name) && jobPositions.ContainsKey(nextJob.Name))
+                    if (JobManager.GetJob(nextJobs.Name, WalkedTree, out nextJob) && jobPositions.ContainsKey(j.Name) && jobPositions.ContainsKey(nextJob.Name))
                     {
                         // Each link is drawn twice, a thin bright stroke over a wide faint one,
                         // giving a glow; ends are pushed 16 pixels vertically away from the
@@ -180,7 +190,7 @@ namespace Grand_Class_Melee
 
             // Rounds are added in order from 0, so every round up to RoundCount must have objects
             // or the lookup throws.
-            for (int i = 0; i < JobManager.RoundCount; i++)
+            for (int i = 0; i < jobsPerRound.Count; i++)
             {
                 menuObjects.AddRange(m_roundObjects[i]);
             }
@@ -221,7 +231,7 @@ namespace Grand_Class_Melee
 
             if (InputManager.IsActionTriggered(InputAction.Up))
             {
-                currentSelection.Y = Math.Min(currentSelection.Y + 1, JobManager.RoundCount - 1);
+                currentSelection.Y = Math.Min(currentSelection.Y + 1, jobsPerRound.Count - 1);
                 // Maps the position proportionally, e.g. item 2 of a row of 4 going to a row of 6
                 // gives (2/4)*6-1 = 2, clamped to the row.
                 currentSelection.X = Math.Min(Math.Max((int)(((float)(lastSelection.X + 1) / (float)m_roundObjects[lastSelection.Y].Count) * m_roundObjects[currentSelection.Y].Count) - 1, 0), m_roundObjects[currentSelection.Y].Count - 1);

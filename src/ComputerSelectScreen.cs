@@ -432,11 +432,13 @@ namespace Grand_Class_Melee
         /// <summary>
         /// Menu state machine: None moves between frames and buttons. Ok on a frame goes
         /// DifficultySelect, then TeamSelect, then StartJobSelect, then back to None. Cancel steps
-        /// back one stage.
+        /// back one stage; MenuScreen's own handling, which leaves on Cancel, runs only for a frame
+        /// that began in None.
         /// </summary>
         public override void HandleInput()
         {
             int newIndex = SelectedIndex;
+            ComputerSelectionState stateAtStart = computerSelectionState;
 
             switch (computerSelectionState)
             { 
@@ -685,7 +687,8 @@ namespace Grand_Class_Melee
                 SelectedIndex = newIndex;
             }
 
-            base.HandleInput();
+            if (stateAtStart == ComputerSelectionState.None)
+                base.HandleInput();
         }
 
         public override void Draw(GameTime gameTime, SpriteBatch spriteBatch)

@@ -189,9 +189,7 @@ namespace Grand_Class_Melee
 
             menuObjects[0].OnSelect();
 
-            // The loop stops one short of the end, so the last entry (Back) is never deselected
-            // here.
-            for (int i = 1; i < menuObjects.Count - 1; i++)
+            for (int i = 1; i < menuObjects.Count; i++)
             {
                 menuObjects[i].OnDeselect();
             }
@@ -261,7 +259,7 @@ namespace Grand_Class_Melee
         /// Converts the selection to milliseconds: 0 is 2:00, 1 is 5:00, 3 is 1:00. -1 means
         /// unlimited.
         /// </summary>
-        private void ChangeTimer()
+        public static void ChangeTimer()
         {
             int value = 0;
             switch (currentRoundLength)
@@ -521,7 +519,7 @@ namespace Grand_Class_Melee
             ScreenManager.Round = ScreenManager.StartRound = currentRound;
         }
 
-        private void ChangeHealthDrops()
+        public static void ChangeHealthDrops()
         {
             bool setting = currentHealthDrops == 1;
             Options.HealthDrops = setting;

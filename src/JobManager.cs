@@ -98,19 +98,31 @@ namespace Grand_Class_Melee
             return foundJob;
         }
 
-        public static List<Job> GetNextJobs(Job _job)
+        /// <summary>
+        /// Looks the name up in the one tree, active or not, or in the active trees when the tree
+        /// name is null.
+        /// </summary>
+        public static bool GetJob(string _jobName, string _treeName, out Job _outJob)
+        {
+            if (_treeName == null)
+                return GetJob(_jobName, out _outJob);
+            return m_jobTrees[_treeName].ItemList.TryGetValue(_jobName, out _outJob);
+        }
+
+        public static List<Job> GetNextJobs(Job _job, string _treeName = null)
         {
             if (_job == null)
                 return new List<Job>();
 
-            return GetNextJobs(_job.Name);
+            return GetNextJobs(_job.Name, _treeName);
         }
 
         /// <summary>
         /// Successors are stored per source tree, so next-job links defined by an inactive tree are
-        /// ignored. Each linked name is then resolved across all active trees.
+        /// ignored. Each linked name is then resolved across all active trees. Given a tree name,
+        /// only that tree's links and jobs count, whether it is active or not.
         /// </summary>
-        public static List<Job> GetNextJobs(string _jobName)
+        public static List<Job> GetNextJobs(string _jobName, string _treeName = null)
         {
             List<Job> nextJobs = new List<Job>();
             if (m_nextJobs.ContainsKey(_jobName))
@@ -120,11 +132,11 @@ namespace Grand_Class_Melee
                 {
                     // Throws KeyNotFoundException if a tree name recorded in m_nextJobs has no job
                     // tree.
-                    if (m_jobTrees[subTrees.Key].IsActive)
+                    if (_treeName == null ? m_jobTrees[subTrees.Key].IsActive : subTrees.Key == _treeName)
                     {
                         foreach (string s in subTrees.Value)
                         {
-                            if (GetJob(s, out job))
+                            if (GetJob(s, _treeName, out job))
                                 nextJobs.Add(job);
                         }
                     }
@@ -184,18 +196,23 @@ namespace Grand_Class_Melee
             return ability;
         }
 
+        private static void CalculateJobsPerRound()
+        {
+            m_jobsPerRound = CalculateJobsPerRound(null);
+        }
+
         /////////////////////////////////////////////////
         // CalculateJobsPerRound()
         // Sets each job into their respective round.
-        // Used to populate m_jobsPerRound
+        // Used to populate m_jobsPerRound, and with a tree name to show that tree alone
         /////////////////////////////////////////////////
-        private static void CalculateJobsPerRound()
+        public static Dictionary<int, List<Job>> CalculateJobsPerRound(string _treeName)
         {
             // Rebuilt from scratch on every call, so callers holding the old dictionary keep a
             // stale copy.
-            m_jobsPerRound = new Dictionary<int, List<Job>>();
+            Dictionary<int, List<Job>> jobsPerRound = new Dictionary<int, List<Job>>();
             // Get the starting point of each job tree.
-            List<Job> baseJobs = GetAllActiveJobs();
+            List<Job> baseJobs = _treeName == null ? GetAllActiveJobs() : m_jobTrees[_treeName].ItemList.Values.ToList();
             Queue<Job> queue = new Queue<Job>();
             
             List<string> allJobNames = new List<string>();
@@ -206,7 +223,7 @@ namespace Grand_Class_Melee
             // named as its own successor is removed too and so never becomes a root.
             foreach (Job j in baseJobs)
             {
-                foreach (Job nextJob in GetNextJobs(j))
+                foreach (Job nextJob in GetNextJobs(j, _treeName))
                 {
                     while (allJobNames.Contains(nextJob.Name))
                         allJobNames.Remove(nextJob.Name);
@@ -218,7 +235,7 @@ namespace Grand_Class_Melee
             {
                 // Roots are resolved through GetJob, so a name existing in several trees maps to
                 // the single winning Job instance.
-                if (GetJob(jName, out job) && !queue.Contains(job))
+                if (GetJob(jName, _treeName, out job) && !queue.Contains(job))
                     queue.Enqueue(job);
             }
 
@@ -233,11 +250,11 @@ namespace Grand_Class_Melee
             {
                 Job currentJob = queue.Dequeue();
 
-                if (!m_jobsPerRound.ContainsKey(roundCount))
-                    m_jobsPerRound.Add(roundCount, new List<Job>());
-                m_jobsPerRound[roundCount].Add(currentJob);
+                if (!jobsPerRound.ContainsKey(roundCount))
+                    jobsPerRound.Add(roundCount, new List<Job>());
+                jobsPerRound[roundCount].Add(currentJob);
 
-                foreach (Job nextJob in GetNextJobs(currentJob))
+                foreach (Job nextJob in GetNextJobs(currentJob, _treeName))
                 {
                     if (!nextSet.Contains(nextJob))
                         nextSet.Add(nextJob);
@@ -254,6 +271,7 @@ namespace Grand_Class_Melee
                     nextSet = new List<Job>();
                 }
             }
+            return jobsPerRound;
         }
 
         /// <summary>

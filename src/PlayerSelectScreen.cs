@@ -113,12 +113,11 @@ namespace Grand_Class_Melee
         }
 
         /// <summary>
-        /// These counters are instance fields on a fresh screen and are incremented at most once
-        /// per LoadContent. For that reason they start back at 0 each round, so the 8-win threshold
-        /// depends on that.
+        /// These counters are incremented at most once per LoadContent, one round each, and last
+        /// the whole game: ScreenManager.ResetGame sets them back to 0.
         /// </summary>
-        int winAgainst3HardAICount = 0;
-        int winAgainst3CrazyAICount = 0;
+        internal static int winAgainst3HardAICount = 0;
+        internal static int winAgainst3CrazyAICount = 0;
 
         bool found = false;
         /// <summary>
@@ -648,12 +647,14 @@ namespace Grand_Class_Melee
 
         void ConfirmExitMessageBoxAccepted(object sender, EventArgs e)
         {
-            // Ranked modes forced the game speed and round settings in the constructor, so those
-            // are put back here before returning to the menu.
+            // Ranked modes forced the game speed, round, round length and health drop settings in
+            // the constructor, so those are put back here before returning to the menu.
             if (battleMode != BattleMode.Battle)
             {
                 GameplayOptionsScreen.ChangeGameSpeed();
                 GameplayOptionsScreen.ChangeRound();
+                GameplayOptionsScreen.ChangeTimer();
+                GameplayOptionsScreen.ChangeHealthDrops();
             }
             SoundManager.ChangeSong(GameMusic.MainTheme);
             InputManager.Reset();
@@ -823,8 +824,10 @@ namespace Grand_Class_Melee
                                     p.StartRound(p.Job, p.Ability_Secondary);
                                 }
                                 // Stores the human's IsPlaying value, which is the team plus one,
-                                // for the leaderboard submission.
+                                // and the place of the start job, from 1, for the leaderboard
+                                // submission.
                                 SteamScript.team = PlayerManager.IsPlaying[0];
+                                SteamScript.startJob = JobManager.GetAllJobsFromRound(ScreenManager.StartRound).IndexOf(PlayerManager.Player(PlayerIndex.One).Job) + 1;
                                 break;
                             case BattleMode.RankedTeam:
                                 // In RankedTeam all three CPUs share a single team that the human
@@ -839,6 +842,7 @@ namespace Grand_Class_Melee
                                     p.StartRound(p.Job, p.Ability_Secondary);
                                 }
                                 SteamScript.team = PlayerManager.IsPlaying[0];
+                                SteamScript.startJob = JobManager.GetAllJobsFromRound(ScreenManager.StartRound).IndexOf(PlayerManager.Player(PlayerIndex.One).Job) + 1;
                                 break;
                         }
                     }

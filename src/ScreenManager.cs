@@ -39,6 +39,7 @@ namespace Grand_Class_Melee
                 InputManager.ControllerHasBeenMapped[i] = false;
             Options.CurrentBiome = Options.StartingBiome;
             Scoring.ResetScore();
+            PlayerSelectScreen.winAgainst3HardAICount = PlayerSelectScreen.winAgainst3CrazyAICount = 0;
         }
 
         public static bool Is_First_Round

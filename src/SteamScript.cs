@@ -218,8 +218,8 @@ namespace Grand_Class_Melee
                         downloadingLeaderboardGlobal = SearchState.Searching;
                     }
 
-                    // int.MinValue means no score is waiting. uploadingLeaderboard is never reset
-                    // here, so at most one upload is sent per run.
+                    // int.MinValue means no score is waiting. OnUploadLeaderboard clears both, so
+                    // the next ranked game's score is sent too.
                     if (scoreToSend != int.MinValue && uploadingLeaderboard == SearchState.NotSearching)
                     {
                         Console.WriteLine("Called OnUploadLeaderboard()");
@@ -389,12 +389,14 @@ namespace Grand_Class_Melee
         }
         private void OnUploadLeaderboard(LeaderboardScoreUploaded_t pCallback, bool bIOFailure)
         {
+            uploadingLeaderboard = SearchState.NotSearching;
+            scoreToSend = int.MinValue;
             if (pCallback.m_bSuccess != 1 || bIOFailure)
             {
                 Console.WriteLine("There was an error uploading score.");
                 return;
             }
-            Console.WriteLine("Successfully uploaded score of " + scoreToSend);
+            Console.WriteLine("Successfully uploaded score of " + pCallback.m_nScore);
             // Refreshes both downloads so the new score shows up.
             UpdateLeaderboard(m_battleMode);
         }

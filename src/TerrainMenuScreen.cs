@@ -290,8 +290,9 @@ namespace Grand_Class_Melee
 			TextureManager.GetTexture(MenuTexture.spotlight_left, out leftSpot);
 			TextureManager.GetTexture(MenuTexture.spotlight_right, out rightSpot);
 			terrain.LoadContent(content);
-			// Must follow terrain.LoadContent, so the preview is built from loaded assets.
-			terrain.SetTerrain(currentBiome);
+			// Must follow terrain.LoadContent, which generates for the last match's biome: this
+			// points the counts and the preview back at the biome being edited.
+			GenerateNewTerrain();
 			base.LoadContent(content);
 		}
 

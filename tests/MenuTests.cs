@@ -4,6 +4,14 @@ using Microsoft.Xna.Framework.Input;
 using Xunit;
 
 /// <summary>
+/// Gameplay options with their Back button in view.
+/// </summary>
+class GameplayOptionsInView : GameplayOptionsScreen
+{
+    public MenuObject_button Back { get { return menuObjects.OfType<MenuObject_button>().Last(); } }
+}
+
+/// <summary>
 /// The menus, driven by keys as a player drives them.
 /// </summary>
 [Collection("Game")]
@@ -55,9 +63,11 @@ public class MenuTests
     }
 
     [Fact]
-    public void GameplayOptionTurnsDynamicZoomOff()
+    public void GameplayOptionsOpenOnOneRowAndTurnDynamicZoomOff()
     {
-        game.Show(new GameplayOptionsScreen());
+        GameplayOptionsInView options = new GameplayOptionsInView();
+        game.Show(options);
+        Assert.Equal(0.9f, options.Back.Button.SetScale);
         Assert.True(ScreenManager.DynamicZoom);
         game.Press(Keys.Down);
         game.Press(Keys.Down);
@@ -69,12 +79,21 @@ public class MenuTests
     }
 
     [Fact]
-    public void ClassTreeShowsTheDefaultJobsRoundByRound()
+    public void ClassTreeShowsTheNamedTreeRoundByRoundEvenWhenItIsOff()
     {
-        game.Show(new ClassTreeScreen("Default"));
-        Assert.Equal(new[] { "Squire", "Apprentice" }, JobManager.GetAllJobsFromRound(0).Select(j => j.Name));
-        Assert.Equal(new[] { "Soldier", "Magus" }, JobManager.GetAllJobsFromRound(1).Select(j => j.Name));
-        Assert.Equal(new[] { "Soldier" }, JobManager.GetNextJobs("Squire").Select(j => j.Name));
+        JobManager.SetTreeActive(false, "Default");
+        try
+        {
+            ClassTreeScreen tree = new ClassTreeScreen("Default");
+            game.Show(tree);
+            Assert.Equal("Squire", ((MenuObject_classtree)tree.SelectedObject).JobName);
+            game.Press(Keys.Up);
+            Assert.Equal("Soldier", ((MenuObject_classtree)tree.SelectedObject).JobName);
+        }
+        finally
+        {
+            JobManager.SetTreeActive(true, "Default");
+        }
     }
 
     [Fact]
@@ -97,16 +116,27 @@ public class MenuTests
     }
 
     [Fact]
-    public void TerrainOptionChangesTheRiverCount()
+    public void TerrainOptionChangesTheRiverCountOfTheBiomeShown()
     {
-        game.Show(new TerrainMenuScreen());
-        ObjectCount rivers = Terrain.RiverCount;
-        game.Press(Keys.Down);
-        game.Press(Keys.Down);
-        game.Press(Keys.Right);
-        Assert.Equal(rivers + 1, Terrain.RiverCount);
-        game.Press(Keys.Left);
-        Assert.Equal(rivers, Terrain.RiverCount);
+        Biome played = Options.CurrentBiome;
+        Options.CurrentBiome = Biome.Mire;
+        try
+        {
+            // After a match on Mire the screen opens on Wood, and its rows edit Wood's counts.
+            game.Show(new TerrainMenuScreen());
+            Assert.Equal((int)Biome.Wood - 1, Terrain.CurrentBiome);
+            ObjectCount rivers = Terrain.RiverCount;
+            game.Press(Keys.Down);
+            game.Press(Keys.Down);
+            game.Press(Keys.Right);
+            Assert.Equal(rivers + 1, Terrain.RiverCount);
+            game.Press(Keys.Left);
+            Assert.Equal(rivers, Terrain.RiverCount);
+        }
+        finally
+        {
+            Options.CurrentBiome = played;
+        }
     }
 
     [Fact]

@@ -2,6 +2,7 @@ using System.Linq;
 using Grand_Class_Melee;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
+using Steamworks;
 using Xunit;
 
 /// <summary>
@@ -66,6 +67,44 @@ public class PlayerSelectTests
         Assert.NotNull(game.Screen<GameplayScreen>());
         Assert.Equal(0, PlayerManager.HumanCount);
         Assert.True(PlayerManager.EveryCPU.Count >= 2);
+    }
+
+    [Fact]
+    public void CancelOnACpusDifficultyStepsBackBeforeLeavingAiSelect()
+    {
+        ScreenManager.ResetGame();
+        game.Show(new PlayerSelectScreen(BattleMode.Battle));
+        Step(Keys.F1);
+        Step(Keys.Up);
+        Step(Keys.Enter);
+        Step(Keys.Escape);
+        Assert.NotNull(game.Screen<ComputerSelectScreen>());
+        Step(Keys.Escape);
+        Assert.Null(game.Screen<ComputerSelectScreen>());
+    }
+
+    /// <summary>
+    /// One keyboard player against three Hard CPUs who survives every round, as player select
+    /// finds the game after each of the eight.
+    /// </summary>
+    [Fact]
+    public void WinningEveryRoundAgainstThreeHardCpusUnlocksTheChosenOne()
+    {
+        ScreenManager.ResetGame();
+        Job squire;
+        JobManager.GetJob("Squire", out squire);
+        PlayerManager.AddPlayer(new Player(PlayerIndex.One, ControllerType.Keyboard, 1), 0);
+        for (int i = 1; i < 4; i++)
+            PlayerManager.AddPlayer(new CPUPlayer((PlayerIndex)i, i, Difficulty.Hard), i);
+        foreach (Player player in PlayerManager.EveryPlayer)
+            player.StartRound(squire, null);
+        for (ScreenManager.Round = 1; ScreenManager.Round <= 8; ScreenManager.Round++)
+            game.Show(new PlayerSelectScreen(BattleMode.Battle));
+        ScreenManager.ResetGame();
+
+        bool achieved;
+        SteamUserStats.GetAchievement(Achievement.THE_CHOSEN_ONE.ToString(), out achieved);
+        Assert.True(achieved);
     }
 
     [Fact]

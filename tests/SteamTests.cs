@@ -28,44 +28,57 @@ public class SteamTests
         game.Frames(125);
     }
 
+    /// <summary>
+    /// A Team then an FFA Quickbattle in one run, with a 1:00 round length chosen in the options:
+    /// each score reaches its own board with the start job, and the chosen length comes back.
+    /// </summary>
     [Fact]
-    public void RankedGameSubmitsItsScoreToTheLeaderboard()
+    public void RankedGamesSubmitTheirScoresAndGiveBackTheRoundLength()
     {
-        Options.RoundLength = 1000;
+        game.Show(new GameplayOptionsScreen());
+        game.Press(Keys.Left);
         try
         {
-            ScreenManager.ResetGame();
-            MainMenuScreen.battle = BattleMode.RankedFFA;
-            game.Show(new PlayerSelectScreen(BattleMode.RankedFFA));
-            Step(Keys.Enter);
-            Step(Keys.Enter);
-            Step(Keys.Enter);
-            Step(Keys.Enter);
-            Step(Keys.Enter);
-            Assert.NotNull(game.Screen<GameplayScreen>());
-            Assert.All(PlayerManager.EveryCPU, cpu => Assert.Equal(Difficulty.Crazy, cpu.Difficulty));
-            game.Await<RoundOverScreen>();
-            // The rounds in between play the same way; the last one ends the game.
-            ScreenManager.Round = 8;
-            Assert.NotNull(game.Await<PlayerSelectScreen>());
-            int score = Scoring.GetScoreInt(ScoringType.endgame, 0);
-
-            for (int i = 0; i < 8 && game.Screen<MessageBoxScreen>() == null; i++)
+            foreach (BattleMode mode in new[] { BattleMode.RankedTeam, BattleMode.RankedFFA })
+            {
+                ScreenManager.ResetGame();
+                MainMenuScreen.battle = mode;
+                game.Show(new PlayerSelectScreen(mode));
                 Step(Keys.Enter);
-            Step(Keys.Left);
-            Step(Keys.Enter);
-            Step(Keys.Left);
-            Step(Keys.Enter);
-            game.Frames(60);
+                Step(Keys.Enter);
+                Step(Keys.Right);
+                Step(Keys.Enter);
+                Step(Keys.Enter);
+                Step(Keys.Enter);
+                Assert.NotNull(game.Screen<GameplayScreen>());
+                Assert.Equal("Apprentice", PlayerManager.Player(PlayerIndex.One).Job.Name);
+                Assert.All(PlayerManager.EveryCPU, cpu => Assert.Equal(Difficulty.Crazy, cpu.Difficulty));
+                game.Await<RoundOverScreen>();
+                // The rounds in between play the same way; the last one ends the game.
+                ScreenManager.Round = 8;
+                Assert.NotNull(game.Await<PlayerSelectScreen>());
+                int score = Scoring.GetScoreInt(ScoringType.endgame, 0);
 
-            List<LeaderboardInfo> rows;
-            Assert.True(SteamScript.GetLeaderboard(out rows));
-            Assert.Equal(score, rows[0].Score);
-            Assert.Equal(Environment.UserName, rows[0].Name);
+                for (int i = 0; i < 8 && game.Screen<MessageBoxScreen>() == null; i++)
+                    Step(Keys.Enter);
+                Step(Keys.Left);
+                Step(Keys.Enter);
+                Step(Keys.Left);
+                Step(Keys.Enter);
+                game.Frames(60);
+
+                List<LeaderboardInfo> rows;
+                Assert.True(SteamScript.GetLeaderboard(out rows));
+                Assert.Equal(score, rows[0].Score);
+                Assert.Equal(Environment.UserName, rows[0].Name);
+                Assert.Equal(2, rows[0].StartJob);
+                Assert.Equal(60000, Options.RoundLength);
+            }
         }
         finally
         {
-            Options.RoundLength = 120000;
+            game.Show(new GameplayOptionsScreen());
+            game.Press(Keys.Right);
             MainMenuScreen.battle = BattleMode.Battle;
         }
     }
