@@ -113,8 +113,9 @@ namespace Grand_Class_Melee
         }
 
         /// <summary>
-        /// Movement and facing, the two attacks and the two abilities, as the CPUs use them: a button
-        /// casts only an ability whose trigger is Active, the others fire from their own events.
+        /// Movement and facing, the two attacks and the two abilities, as the CPUs use them: a
+        /// button casts only an ability whose trigger is Active, the others fire from their own
+        /// events.
         /// </summary>
         private static void HandlePlayerInput(Player player, Input input)
         {

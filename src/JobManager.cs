@@ -234,7 +234,7 @@ namespace Grand_Class_Melee
             foreach (string jName in allJobNames)
             {
                 // Roots are resolved through GetJob, so a name existing in several trees maps to
-                // the single winning Job instance.
+                // the single winning Job instance, or to the named tree's own.
                 if (GetJob(jName, _treeName, out job) && !queue.Contains(job))
                     queue.Enqueue(job);
             }
