@@ -102,7 +102,7 @@ public class RoundTests : IDisposable
     [Fact]
     public void FireBoltFliesAndBurnsTheEnemyItMeets()
     {
-        GameplayScreen screen = Arena("Squire", "Apprentice", 1, new Vector3(400, 300, 0), new Vector3(700, 300, 0));
+        Arena("Squire", "Apprentice", 1, new Vector3(400, 300, 0), new Vector3(700, 300, 0));
         One.Direction = Direction.Right;
         game.Press(Keys.S);
         Assert.Equal(PlayerState.Casting, One.PlayerState);
