@@ -161,9 +161,7 @@ namespace Grand_Class_Melee
                     }
                 }
             }
-            // This runs after the technique branch too, so a technique ability that is also
-            // castable also starts the player's cast step.
-            if (IsCastable)
+            else if (IsCastable)
             {
                 PlayerManager.Player(index).BeginCasting(isPrimaryAbility);
             }

@@ -105,7 +105,7 @@ namespace Grand_Class_Melee
 
                         if (!closedSet.Contains(neighbor) || tempG < calculatedDistance[neighbor])
                         {
-                            if (!closedSet.Contains(neighbor) || tempG < calculatedDistance[neighbor])
+                            if (!calculatedDistance.ContainsKey(neighbor) || tempG < calculatedDistance[neighbor])
                             {
                                 if (cameFrom.Keys.Contains(neighbor))
                                 {
@@ -139,11 +139,9 @@ namespace Grand_Class_Melee
                 List<Point> neighborNodes = new List<Point>();
                 bool up = false, down = false, left = false, right = false;
                 up = node.Y > 0 && Weight[node.X, node.Y - 1] > 0;
-                // The down and right checks stop one cell short of the last row and column, so
-                // those edge cells are never offered as neighbours.
-                down = node.Y < Weight.GetLength(1) - 2 && Weight[node.X, node.Y + 1] > 0;
+                down = node.Y < Weight.GetLength(1) - 1 && Weight[node.X, node.Y + 1] > 0;
                 left = node.X > 0 && Weight[node.X - 1, node.Y] > 0;
-                right = node.X < Weight.GetLength(0) - 2 && Weight[node.X + 1, node.Y] > 0;
+                right = node.X < Weight.GetLength(0) - 1 && Weight[node.X + 1, node.Y] > 0;
 
                 if (up) { neighborNodes.Add(new Point(node.X, node.Y - 1)); }
                 if (down) { neighborNodes.Add(new Point(node.X, node.Y + 1)); }
@@ -440,13 +438,12 @@ namespace Grand_Class_Melee
                     totalOdds += odds[i];
                 }
 
-                // The comparison is ">" rather than ">=", so a roll equal to a weight stays in
-                // that bucket. For Melee odds (5, 1, 0), rolls 0 to 5 all give GetClose and GetFar
-                // is never reached.
+                // A roll at or past a weight moves on to the next bucket. For Melee odds (5, 1,
+                // 0), rolls 0 to 4 give GetClose and 5 gives GetFar.
                 int random = this.random.Next(totalOdds);
                 for (int i = 0; i < odds.Length; i++)
                 {
-                    if (random > odds[i])
+                    if (random >= odds[i])
                     {
                         random -= odds[i];
                     }
@@ -457,7 +454,7 @@ namespace Grand_Class_Melee
                 }
 
                 // Reached when every weight is used up, and always when all odds are zero, because
-                // Next(0) returns 0 and then fails the check.
+                // Next(0) returns 0 and then passes every check.
                 return MovementMood.GetFar;
             }
         }
@@ -884,8 +881,8 @@ namespace Grand_Class_Melee
 
                 if (targetChangeTimer.HasHitTimer)
                 {
-                    // Waits scale by 10 here, so on Easy the next target change comes after 3000
-                    // to 3990 ms more.
+                    // Waits scale by 10 here, so on Easy the next target change comes 3000 to
+                    // 3990 ms after the timer's own 4000.
                     targetChangeTimer.OffsetTime((random.Next(100) + Difference) * 10);
                     currentTarget = NewTarget;
                 }
@@ -1037,6 +1034,9 @@ namespace Grand_Class_Melee
                                 break;
                             case MovementMood.GetClose:
                                 targetLocation = currentTarget.MiddlePosition;
+                                break;
+                            case MovementMood.GetFar:
+                                targetLocation = new Vector2(randomLocation.X, randomLocation.Y);
                                 break;
                         }
                     }

@@ -704,12 +704,13 @@ namespace Grand_Class_Melee
                 }
                 else if (distance < 120)
                 {
-                    toPlayerVector = MovementVector / 0.01f;
+                    toPlayerVector = MovementVector * 0.01f;
                 }
                 else 
                 {
                     toPlayerVector *= 6;
                 }
+                newMoveVector = toPlayerVector;
             }
 
             return newMoveVector;

@@ -274,7 +274,7 @@ namespace Grand_Class_Melee
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Name.GetHashCode();
         }
     }
 }

@@ -243,9 +243,8 @@ namespace Grand_Class_Melee
             List<Job> nextSet = new List<Job>();
 
             int roundCount = 0;
-            // Level-order walk: each queue drained is one round, starting at round 0. A job
-            // reached at several depths is listed in each of those rounds. A cycle between jobs
-            // never empties the queue.
+            // Level-order walk: each queue drained is one round, starting at round 0. A job is
+            // listed only in the first round that reaches it, so a cycle between jobs ends.
             while (queue.Count > 0)
             {
                 Job currentJob = queue.Dequeue();
@@ -256,7 +255,7 @@ namespace Grand_Class_Melee
 
                 foreach (Job nextJob in GetNextJobs(currentJob, _treeName))
                 {
-                    if (!nextSet.Contains(nextJob))
+                    if (!nextSet.Contains(nextJob) && !jobsPerRound.Values.Any(round => round.Contains(nextJob)))
                         nextSet.Add(nextJob);
                 }
 
@@ -688,7 +687,7 @@ namespace Grand_Class_Melee
 
             List<string> nextJobs = new List<string>();
 
-            int defaultNext = 0;
+            int defaultNext = -1;
             for (int i = 0; i < split.Length; i++)
             {
                 JobSplitType type = (JobSplitType)i;
@@ -749,7 +748,7 @@ namespace Grand_Class_Melee
                     case JobSplitType.DefaultNext:
                         if (!int.TryParse(split[i], NumberStyles.Any,
                            CultureInfo.GetCultureInfo("en-US"), out defaultNext))
-                            defaultNext = 0;
+                            defaultNext = -1;
                         break;
 
                 }

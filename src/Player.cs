@@ -1544,7 +1544,7 @@ namespace Grand_Class_Melee
 				SoundManager.PlaySound(GameSound.Arrow);
 				PlayerState = PlayerState.FinishCast;
 				arrowShotTimer = 240;
-				Effect attack = new Effect("Arrow", PlayerIndex, Position, Target.Enemy, new StatChange(2, DamageType.Arrow));
+				Effect attack = new Effect("Arrow", PlayerIndex, Position, Target.Enemy, arrowStatChange);
 				Effect flash = new Effect("Bow Muzzle Flash", this.PlayerIndex, this.Position, Target.None);
 				EffectsToAdd.Add(attack);
 				EffectsToAdd.Add(flash);
@@ -1857,8 +1857,11 @@ namespace Grand_Class_Melee
 					}
 					break;
 				case Status.DamaingAura:
-					damageAuraSprite = new Effect("Holy Aura", this.PlayerIndex, this.Position, Target.None);
-					EffectsToAdd.Add(damageAuraSprite);
+					if (damageAuraSprite == null)
+					{
+						damageAuraSprite = new Effect("Holy Aura", this.PlayerIndex, this.Position, Target.None);
+						EffectsToAdd.Add(damageAuraSprite);
+					}
 					break;
 				case Status.SlowAura:
 					if (slowAuraSprite == null)

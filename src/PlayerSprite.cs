@@ -101,6 +101,7 @@ namespace Grand_Class_Melee
                         case PlayerState.Dead:
                             {
                                 currentAnimationLength = deadAnimationLength;
+                                frameOffset = 0;
                                 // Dead shows the last cell of the dying row, so its frame is
                                 // worked out from the dying length and not the dead length.
                                 currentFrame = new Point(dyingAnimationLength - 1, 7);
@@ -158,6 +159,7 @@ namespace Grand_Class_Melee
                                 // list must hold at least one entry, or ElementAt(0) throws; the
                                 // constructor seeds it with (0,0).
                                 currentAnimationLength = physicalAbilityList.Count;
+                                frame = 0;
                                 currentFrame = physicalAbilityList.ElementAt(0);
                                 break;
                             }
@@ -571,16 +573,16 @@ namespace Grand_Class_Melee
 		public void Draw(GameTime gameTime, SpriteBatch spriteBatch, float depth, Rectangle zoom)
 		{
             Color tintColor = this.color;
+            Color teamColor = this.TeamColor;
             byte c;
 
             // Above a height of 300 the sprite fades out linearly and is fully transparent at 400.
-            // At 350, alpha is 255-127.5, which gives 127. The team colour alpha is changed for
-            // good.
+            // At 350, alpha is 255-127.5, which gives 127.
             if (Position.Z > 300)
             {
                 c = (byte)(255f - MathHelper.Clamp((Position.Z - 300) / 100 * 255, 0f, 255f));
                 tintColor.A = c;
-                this.TeamColor.A = c;
+                teamColor.A = c;
             } 
             // The world is drawn in zoom rectangle coordinates and scaled to the window. Height Z
             // raises the sprite on screen, while the shadow stays at ground Y.
@@ -606,7 +608,7 @@ namespace Grand_Class_Melee
                 // team colour.
                 spriteBatch.Draw(colourTexture, spritePosition,
                                    new Rectangle((currentFrame.X + frameOffset) * frameSize.X, currentFrame.Y * frameSize.Y, frameSize.X, frameSize.Y),
-                                    TeamColor, 0.0f, new Vector2(frameSize.X, frameSize.Y) / 2, 0.5f * scalar * Scale, SpriteEffects.None, depth - 0.0001f);
+                                    teamColor, 0.0f, new Vector2(frameSize.X, frameSize.Y) / 2, 0.5f * scalar * Scale, SpriteEffects.None, depth - 0.0001f);
 
 			}
 

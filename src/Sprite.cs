@@ -209,12 +209,13 @@ namespace Grand_Class_Melee
         public virtual void ResetAnimation()
         {
             timeSinceNextFrame = 0;
+            TimeElapsed = 0;
+            Pause = false;
             if (CurrentAnimation != null)
             {
                 CurrentFrame = CurrentAnimation.StartingFrame;
                 Update(0);
             }
-            Pause = false;
         }
 
         public void AdvanceToEnd()

@@ -279,10 +279,10 @@ namespace Grand_Class_Melee
             switch (nextdir)
             {
                 case Direction.Down: location = new Point(Random.Next(MapSize.X), 1); break;
-                // Up and Left start one past the last index; the first step moves inward, or the
-                // bounds check ends the river at once.
-                case Direction.Up: location = new Point(Random.Next(MapSize.X), MapSize.Y); break;
-                case Direction.Left: location = new Point(MapSize.X, Random.Next(MapSize.Y)); break;
+                // Each river starts on the outermost row or column that the bounds check below
+                // keeps, at the edge it flows away from.
+                case Direction.Up: location = new Point(Random.Next(MapSize.X), MapSize.Y - 1); break;
+                case Direction.Left: location = new Point(MapSize.X - 1, Random.Next(MapSize.Y)); break;
                 case Direction.Right: location = new Point(1, Random.Next(MapSize.Y)); break;
             }
             while(true)

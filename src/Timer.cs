@@ -17,7 +17,7 @@ namespace Grand_Class_Melee
             {
                 if (elapsedTime >= time)
                 {
-                    time = 0;
+                    elapsedTime = 0;
                     return true;
                 }
                 else

@@ -54,11 +54,11 @@ public class TestGame : GrandClassGame
     }
 
     /// <summary>
-    /// Runs frames until the screen is open, at most 30 s of game time.
+    /// Runs frames until the screen is open, at most the given seconds of game time.
     /// </summary>
-    public T Await<T>() where T : GameScreen
+    public T Await<T>(int seconds = 30) where T : GameScreen
     {
-        for (int i = 0; i < 180 && Screen<T>() == null; i++)
+        for (int i = 0; i < seconds * 6 && Screen<T>() == null; i++)
             Frames(10);
         return Screen<T>();
     }

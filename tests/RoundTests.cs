@@ -142,6 +142,41 @@ public class RoundTests : IDisposable
         double speed = One.Speed;
         game.Press(Keys.A);
         Assert.True(One.Speed > speed);
+
+        // A technique pressed while the other slot casts waits for its turn.
+        ScreenManager.ResetGame();
+        Arena("Soldier", "Apprentice", 1, new Vector3(400, 300, 0), new Vector3(700, 300, 0), "Ensnare");
+        game.Press(Keys.A);
+        game.Press(Keys.S);
+        game.Frames(90);
+        Assert.True(One.Cooldown_timer_secondary > 0);
+        Assert.True(One.Cooldown_timer_primary <= 0);
+    }
+
+    /// <summary>
+    /// A custom effect that follows the nearest enemy backs away from it up close and closes in
+    /// from afar.
+    /// </summary>
+    [Fact]
+    public void FollowingEffectKeepsItsDistanceFromTheEnemy()
+    {
+        File.WriteAllText("Content/Data/Custom/follow.gcfx", File.ReadAllLines("Content/Data/projectiles.gcfx")[0]
+            + "\nFollower\tFireball\t64,64\t4,1\t\ttrue\t3\tAbovePlayer\t\tfalse\tFollowing\t\t\tfalse\t\t\tEnemy\t2\t0.5\n");
+        try
+        {
+            EffectManager.LoadCustomEffects();
+            Arena("Squire", "Apprentice", 1, new Vector3(400, 300, 0), new Vector3(700, 300, 0));
+            Effect near = new Effect("Follower", PlayerIndex.Two, new Vector3(430, 300, 0), Direction.Left, Target.Enemy);
+            Effect far = new Effect("Follower", PlayerIndex.Two, new Vector3(650, 300, 0), Direction.Right, Target.Enemy);
+            near.Update(16);
+            far.Update(16);
+            Assert.True(near.MovementVector.X > 0);
+            Assert.True(far.MovementVector.X < 0);
+        }
+        finally
+        {
+            File.Delete("Content/Data/Custom/follow.gcfx");
+        }
     }
 
     /// <summary>
@@ -178,6 +213,35 @@ public class RoundTests : IDisposable
             JobManager.SetTreeActive(false, "Custom");
             File.Delete("Content/Data/Custom/techniques.gcm");
         }
+    }
+
+    /// <summary>
+    /// A CPU of the Magic personality mostly keeps away: it leaves the keyboard player for the
+    /// open middle of the arena.
+    /// </summary>
+    [Fact]
+    public void MagicCpuKeepsAwayFromItsTarget()
+    {
+        Job job;
+        PlayerManager.AddPlayer(new Player(PlayerIndex.One, ControllerType.Keyboard, 1), 0);
+        JobManager.GetJob("Squire", out job);
+        One.StartRound(job, null);
+        CPUPlayer cpu = new CPUPlayer(PlayerIndex.Two, 2, Difficulty.Hard);
+        PlayerManager.AddPlayer(cpu, 1);
+        JobManager.GetJob("Magus", out job);
+        cpu.StartRound(job, null);
+        cpu.Personality = Personality.Magic;
+        One.Position = new Vector3(150, 150, 0);
+        cpu.Position = new Vector3(150, 600, 0);
+
+        Options.CurrentBiome = Biome.Wood;
+        Terrain terrain = new Terrain();
+        terrain.LoadContent(null);
+        terrain.ResetTerrain();
+        cpu.Initialize(terrain);
+        game.Show(new GameplayScreen(terrain));
+        game.Frames(240);
+        Assert.True(cpu.Position.X > 300);
     }
 
     [Fact]

@@ -1,14 +1,27 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using Grand_Class_Melee;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
 /// <summary>
-/// The rules the screens rest on: default key bindings and the scoring weights of each mode.
+/// The rules the screens rest on: default key bindings, the scoring weights of each mode, the
+/// timers, paths and terrain the CPUs and rounds use, and the text, bars and sprites drawn.
 /// </summary>
 [Collection("Game")]
 public class RuleTests
 {
+    readonly TestGame game;
+
+    public RuleTests(GameFixture fixture)
+    {
+        game = fixture.Game;
+    }
+
     [Fact]
     public void KeyboardDefaultsBindEveryActionTheScreensRead()
     {
@@ -51,4 +64,84 @@ public class RuleTests
             Scoring.battleMode = mode;
         }
     }
+
+    [Fact]
+    public void TimerWaitsItsWholeTimeAgainAfterEachHit()
+    {
+        Timer timer = new Timer(100);
+        timer.Update(50);
+        Assert.True(timer.HasHitTimer);
+        timer.Update(60);
+        Assert.False(timer.HasHitTimer);
+        timer.OffsetTime(30);
+        timer.Update(60);
+        Assert.False(timer.HasHitTimer);
+        timer.Update(10);
+        Assert.True(timer.HasHitTimer);
+    }
+
+    [Fact]
+    public void PathsTakeTheShortestWayAndReachTheLastRowAndColumn()
+    {
+        CPUPlayer.Grid grid = new CPUPlayer.Grid(2, 4, 1);
+        grid.Weight[0, 1] = 0;
+        Assert.Equal(5, grid.Pathfind(new Point(0, 2), new Point(0, 0)).Count);
+
+        List<Point> corner = new CPUPlayer.Grid(5, 5, 1).Pathfind(new Point(0, 0), new Point(4, 4));
+        Assert.Equal(new Point(4, 4), corner.Last());
+    }
+
+    [Fact]
+    public void RiversAreDrawnWhateverEdgeTheyStartFrom()
+    {
+        Terrain.CurrentBiome = (int)Biome.Wood;
+        ObjectCount rivers = Terrain.RiverCount, lakes = Terrain.LakeCount;
+        Terrain.RiverCount = ObjectCount.Few;
+        Terrain.LakeCount = ObjectCount.None;
+        try
+        {
+            Terrain terrain = new Terrain();
+            terrain.LoadContent(null);
+            for (int i = 0; i < 20; i++)
+            {
+                terrain.Generate((int)Biome.Wood);
+                bool water = false;
+                for (int x = 0; x < terrain.MapSize.X * 2 && !water; x++)
+                    for (int y = 0; y < terrain.MapSize.Y * 2 && !water; y++)
+                        water = terrain.isWater(new Vector3(terrain.terrainOffset + new Vector2(x * Terrain.TileSize.X + 1, y * Terrain.TileSize.Y + 1), 0));
+                Assert.True(water);
+            }
+        }
+        finally
+        {
+            Terrain.CurrentBiome = (int)Biome.Wood;
+            Terrain.RiverCount = rivers;
+            Terrain.LakeCount = lakes;
+        }
+    }
+
+
+    /// <summary>
+    /// A physical ability interrupted after its first cell plays all its cells when it is used
+    /// again.
+    /// </summary>
+    [Fact]
+    public void AbilityAnimationStartsAgainFromItsFirstCell()
+    {
+        PlayerSprite sprite = new PlayerSprite(ScreenManager.blankTexture, null, null);
+        sprite.physicalAbilityList = new List<Point> { new Point(0, 2), new Point(1, 2), new Point(2, 2) };
+        sprite.PlayerState = PlayerState.PhysicalAbility;
+        sprite.UpdateAnimation(100);
+        sprite.PlayerState = PlayerState.Struck;
+        sprite.PlayerState = PlayerState.PhysicalAbility;
+        int ticks = 0;
+        while (!sprite.Done && ticks < 10)
+        {
+            sprite.UpdateAnimation(100);
+            ticks++;
+        }
+        Assert.Equal(3, ticks);
+    }
+
+
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Threading.Tasks;
 using Grand_Class_Melee;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
@@ -53,7 +54,8 @@ public class SteamTests
                 Assert.NotNull(game.Screen<GameplayScreen>());
                 Assert.Equal("Apprentice", PlayerManager.Player(PlayerIndex.One).Job.Name);
                 Assert.All(PlayerManager.EveryCPU, cpu => Assert.Equal(Difficulty.Crazy, cpu.Difficulty));
-                game.Await<RoundOverScreen>();
+                // The CPUs may leave the player standing until the 1:00 runs out.
+                Assert.NotNull(game.Await<RoundOverScreen>(90));
                 // The rounds in between play the same way; the last one ends the game.
                 ScreenManager.Round = 8;
                 Assert.NotNull(game.Await<PlayerSelectScreen>());
@@ -134,6 +136,25 @@ public class SteamTests
             JobManager.SetTreeActive(false, "Custom");
             File.Delete("Content/Data/Custom/custom.gcm");
             File.Delete("Content/Data/Custom/Hermit.png");
+        }
+
+        // Jobs that lead back to each other list each job once, in the first round it is reached.
+        File.WriteAllText("Content/Data/Custom/custom.gcm", File.ReadAllLines("Content/Data/default.gcm")[0]
+            + "\nSeeker\tHermit\tMagic\t5\tSlow\tStaff\tDreamer\t0\tMeditate\tRests a while.\tHealth1\tPassive"
+            + "\nDreamer\tHermit\tMagic\t5\tSlow\tStaff\tWaker\t0\tMeditate\tRests a while.\tHealth1\tPassive"
+            + "\nWaker\tHermit\tMagic\t5\tSlow\tStaff\tDreamer\t0\tMeditate\tRests a while.\tHealth1\tPassive\n");
+        try
+        {
+            JobManager.LoadCustomJobs();
+            Dictionary<int, List<Job>> rounds = null;
+            Assert.True(Task.Run(() => rounds = JobManager.CalculateJobsPerRound("Custom")).Wait(TimeSpan.FromSeconds(20)));
+            List<string> names = rounds.Values.SelectMany(round => round).Select(job => job.Name).ToList();
+            Assert.Single(names, "Dreamer");
+            Assert.Single(names, "Waker");
+        }
+        finally
+        {
+            File.Delete("Content/Data/Custom/custom.gcm");
         }
     }
 }
