@@ -1,3 +1,5 @@
+using System;
+using System.Runtime.InteropServices;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
@@ -55,6 +57,8 @@ namespace Grand_Class_Melee
                         {
                             text.Text += "\n" +SteamMatchmaking.GetLobbyData(lobbyList[i], "");
                         }
+                        // The list is shown once; a cleared handle is never completed.
+                        request = new SteamAPICall_t();
                     }
                 }
                 else
@@ -80,9 +84,15 @@ namespace Grand_Class_Melee
         {
             get
             {
-                // The count comes from a default-constructed struct, which is zero, so this
-                // returns an empty array.
+                // The count comes from the completed request's result; any other call, such as
+                // the lobby creation, leaves it at zero.
                 LobbyMatchList_t lobbyList = default(LobbyMatchList_t);
+                bool failed;
+                int size = Marshal.SizeOf(typeof(LobbyMatchList_t));
+                IntPtr callResult = Marshal.AllocHGlobal(size);
+                if (SteamUtils.GetAPICallResult(request, callResult, size, LobbyMatchList_t.k_iCallback, out failed))
+                    lobbyList = (LobbyMatchList_t)Marshal.PtrToStructure(callResult, typeof(LobbyMatchList_t));
+                Marshal.FreeHGlobal(callResult);
                 CSteamID[] result = new CSteamID[lobbyList.m_nLobbiesMatching];
                 if (lobbyList.m_nLobbiesMatching > 0)
                 {

@@ -44,8 +44,7 @@ namespace Grand_Class_Melee {
                 Input.Update();
             }
             catch {
-                Input.Dispose();
-                Input = new Nuclex.Input.InputManager();
+                Reset();
             }
             foreach(Input inputControl in Inputs) {
                 inputControl.Update(gameTime);

@@ -405,6 +405,11 @@ namespace Grand_Class_Melee
                 {
                     nextSong = gameMusic;
                 }
+                else
+                {
+                    // Asking for the track still playing drops a change that is still fading.
+                    nextSong = GameMusic.None;
+                }
             }
         }
 

@@ -267,7 +267,17 @@ namespace Grand_Class_Melee
                 return false;
             }
 
-            // The installed path is opened as a single zip file; a folder path here throws.
+            // A non-legacy item is installed as a folder, whose files are copied as a zip's are;
+            // a legacy item's installed path is a single zip file.
+            if (Directory.Exists(folder))
+            {
+                if (directories.ContainsKey(directoryName))
+                    directories[directoryName] = true;
+                Directory.CreateDirectory(directoryName);
+                foreach (string file in Directory.GetFiles(folder, "*", SearchOption.AllDirectories))
+                    File.Copy(file, directoryName + "/" + Path.GetFileName(file), true);
+                return true;
+            }
             using (var zipStream = new ZipInputStream(File.OpenRead(folder)))
             {
 
@@ -358,6 +368,7 @@ namespace Grand_Class_Melee
                             Directory.Delete(pair.Key, true);
                     }
                 }
+            SteamUGC.ReleaseQueryUGCRequest(pCallBack.m_handle);
             // Runs even when the query failed, so the workshop jobs and effects still load from
             // whatever folders remain.
             JobManager.LoadWorkshopJobs();

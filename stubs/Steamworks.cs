@@ -1,13 +1,16 @@
 // Steamworks stand-in: a plain in-process replacement for the Steam client, which cannot be had
 // here. It holds only the members that the game calls. Stats, achievements, leaderboards and
 // lobbies live in this process's memory for one local account; the subscribed workshop items are
-// the .zip files in the folder named by the environment variable GCM_WORKSHOP_FOLDER (none when it
-// is not set or the folder does not exist). Calls complete at once and their results, like the
-// callbacks, are handed out by SteamAPI.RunCallbacks.
+// the .zip files (legacy items) and the subfolders (newer items, installed as folders) in the folder
+// named by the environment variable GCM_WORKSHOP_FOLDER (none when it is not set or the folder does
+// not exist). Calls complete at once and their results, like the callbacks, are handed out by
+// SteamAPI.RunCallbacks.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.InteropServices;
 
 namespace Steamworks
 {
@@ -57,7 +60,7 @@ namespace Steamworks
     public struct LeaderboardEntry_t { public CSteamID m_steamIDUser; public int m_nGlobalRank; public int m_nScore; public int m_cDetails; }
     public struct SteamUGCQueryCompleted_t { public UGCQueryHandle_t m_handle; public EResult m_eResult; public uint m_unNumResultsReturned; public uint m_unTotalMatchingResults; }
     public struct SteamUGCDetails_t { public PublishedFileId_t m_nPublishedFileId; public EResult m_eResult; public string m_rgchTitle; }
-    public struct LobbyMatchList_t { public uint m_nLobbiesMatching; }
+    public struct LobbyMatchList_t { public const int k_iCallback = 1; public uint m_nLobbiesMatching; }
     public struct LobbyCreated_t { public EResult m_eResult; public ulong m_ulSteamIDLobby; }
 
     /// <summary>
@@ -137,6 +140,13 @@ namespace Steamworks
             return completed.ContainsKey(call.m_SteamAPICall);
         }
 
+        internal static object Result(SteamAPICall_t call)
+        {
+            object result;
+            completed.TryGetValue(call.m_SteamAPICall, out result);
+            return result;
+        }
+
         internal static void Await(SteamAPICall_t call, Action<object> handler)
         {
             awaited.Add(new KeyValuePair<ulong, Action<object>>(call.m_SteamAPICall, handler));
@@ -161,6 +171,20 @@ namespace Steamworks
         {
             failed = false;
             return SteamAPI.IsCompleted(call);
+        }
+
+        /// <summary>
+        /// Copies a completed call's result into the buffer when it is of the expected kind (its
+        /// k_iCallback) and fits; otherwise it copies nothing and reports a failure.
+        /// </summary>
+        public static bool GetAPICallResult(SteamAPICall_t call, IntPtr callback, int size, int expected, out bool failed)
+        {
+            object result = SteamAPI.Result(call);
+            FieldInfo kind = result == null ? null : result.GetType().GetField("k_iCallback");
+            failed = kind == null || (int)kind.GetValue(null) != expected || Marshal.SizeOf(result) > size;
+            if (!failed)
+                Marshal.StructureToPtr(result, callback, false);
+            return !failed;
         }
     }
 
@@ -328,7 +352,7 @@ namespace Steamworks
             string folder = Environment.GetEnvironmentVariable("GCM_WORKSHOP_FOLDER");
             if (string.IsNullOrEmpty(folder) || !Directory.Exists(folder))
                 return new string[0];
-            return Directory.GetFiles(folder, "*.zip").OrderBy(f => f).ToArray();
+            return Directory.GetFiles(folder, "*.zip").Concat(Directory.GetDirectories(folder)).OrderBy(f => f).ToArray();
         }
 
         public static UGCQueryHandle_t CreateQueryUserUGCRequest(AccountID_t account, EUserUGCList list, EUGCMatchingUGCType type, EUserUGCListSortOrder order, AppId_t creatorApp, AppId_t consumerApp, uint page)
@@ -364,12 +388,22 @@ namespace Steamworks
             return true;
         }
 
+        public static bool ReleaseQueryUGCRequest(UGCQueryHandle_t handle)
+        {
+            queries[(int)handle.m_UGCQueryHandle - 1] = null;
+            return true;
+        }
+
+        /// <summary>
+        /// A zip is a legacy item installed as that one file; a folder is a newer item installed
+        /// as that folder.
+        /// </summary>
         public static bool GetItemInstallInfo(PublishedFileId_t item, out ulong sizeOnDisk, out string folder, uint folderSize, out bool legacyItem)
         {
             string[] items = queries[(int)(item.m_PublishedFileId >> 32) - 1];
             folder = items[(int)(item.m_PublishedFileId & uint.MaxValue)];
-            sizeOnDisk = (ulong)new FileInfo(folder).Length;
-            legacyItem = true;
+            legacyItem = File.Exists(folder);
+            sizeOnDisk = (ulong)(legacyItem ? new[] { folder } : Directory.GetFiles(folder, "*", SearchOption.AllDirectories)).Sum(f => new FileInfo(f).Length);
             return true;
         }
     }

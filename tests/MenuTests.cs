@@ -78,6 +78,16 @@ public class MenuTests
         Assert.True(ScreenManager.DynamicZoom);
     }
 
+    /// <summary>
+    /// Online Battle's Join Random Game: with no lobby it makes one, which the next request finds.
+    /// </summary>
+    [Fact]
+    public void HostGameFindsTheLobbyItMade()
+    {
+        game.Show(new HostGameScreen());
+        Assert.NotEmpty(new HostGameScreen().GetLobbyList);
+    }
+
     [Fact]
     public void ClassTreeShowsTheNamedTreeRoundByRoundEvenWhenItIsOff()
     {

@@ -144,4 +144,21 @@ public class RuleTests
     }
 
 
+    /// <summary>
+    /// Going back to the track still playing while a change fades it out keeps that track.
+    /// </summary>
+    [Fact]
+    public void MusicGoesBackToTheTrackStillPlaying()
+    {
+        FieldInfo current = typeof(SoundManager).GetField("currentSong", BindingFlags.NonPublic | BindingFlags.Static);
+        game.Show();
+        SoundManager.ChangeSong(GameMusic.MainTheme);
+        game.Frames(60);
+        GameMusic playing = (GameMusic)current.GetValue(null);
+        SoundManager.ChangeSong(playing == GameMusic.MainTheme ? GameMusic.Wood : GameMusic.MainTheme);
+        game.Frames(2);
+        SoundManager.ChangeSong(playing);
+        game.Frames(60);
+        Assert.Equal(playing, (GameMusic)current.GetValue(null));
+    }
 }

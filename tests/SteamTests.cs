@@ -85,32 +85,47 @@ public class SteamTests
         }
     }
 
+    /// <summary>
+    /// A legacy item (a zip) and a newer one (a folder) load as trees; the folder's job takes the
+    /// default next job of the custom job it overrides.
+    /// </summary>
     [Fact]
-    public void SubscribedWorkshopZipLoadsAsAClassTree()
+    public void SubscribedWorkshopZipAndFolderLoadAsClassTrees()
     {
+        string header = File.ReadAllLines("Content/Data/default.gcm")[0];
         string folder = Path.Combine(Path.GetTempPath(), "gcm-workshop-test");
-        Directory.CreateDirectory(folder);
+        if (Directory.Exists(folder))
+            Directory.Delete(folder, true);
+        Directory.CreateDirectory(Path.Combine(folder, "Anvils"));
         string zip = Path.Combine(folder, "Hammers.zip");
-        File.Delete(zip);
         using (ZipArchive archive = ZipFile.Open(zip, ZipArchiveMode.Create))
         using (StreamWriter writer = new StreamWriter(archive.CreateEntry("Hammers.gcm").Open()))
-            writer.Write(File.ReadAllLines("Content/Data/default.gcm")[0] + "\nSmith\tMilitia\tMelee\t6\tAverage\tStaff\t\t0\tForge\tStrikes hard.\tMelee1\tPassive\n");
+            writer.Write(header + "\nSmith\tMilitia\tMelee\t6\tAverage\tStaff\t\t0\tForge\tStrikes hard.\tMelee1\tPassive\n");
+        File.WriteAllText(Path.Combine(folder, "Anvils", "Anvils.gcm"), header + "\nFarrier\tMilitia\tMelee\t6\tAverage\tStaff\t\t\tShoe\tShoes.\tMelee1\tPassive\n");
+        File.WriteAllText("Content/Data/Custom/farrier.gcm", header + "\nFarrier\tMilitia\tMelee\t6\tAverage\tStaff\t\t1\tShoe\tShoes.\tMelee1\tPassive\n");
         Environment.SetEnvironmentVariable("GCM_WORKSHOP_FOLDER", folder);
         try
         {
+            JobManager.LoadCustomJobs();
+            JobManager.SetTreeActive(true, "Custom");
             new SteamScript();
             game.Frames(2);
         }
         finally
         {
             Environment.SetEnvironmentVariable("GCM_WORKSHOP_FOLDER", null);
+            File.Delete("Content/Data/Custom/farrier.gcm");
+            JobManager.SetTreeActive(false, "Custom");
         }
 
         Assert.True(File.Exists("Content/Data/Workshop/Hammers/Hammers.gcm"));
-        Job smith;
+        Job smith, farrier;
         Assert.True(JobManager.GetJob("Smith", out smith));
         Assert.Equal("Forge", smith.Ability.Name);
+        Assert.True(JobManager.GetJob("Farrier", "Anvils", out farrier));
+        Assert.Equal(1, farrier.DefaultNext);
         JobManager.SetTreeActive(false, "Hammers");
+        JobManager.SetTreeActive(false, "Anvils");
     }
 
     [Fact]
