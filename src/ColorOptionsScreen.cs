@@ -101,7 +101,8 @@ namespace Grand_Class_Melee
         {
             int oldRed = currentRed;
             currentRed -= 8;
-            if (currentRed < 0)
+            // The byte wraps past 0 or 255, which is seen as a step the wrong way.
+            if (currentRed > oldRed)
                 currentRed = 255;
             // The sound, slider update and recolour happen only when the value actually changed.
             if (oldRed != currentRed)
@@ -116,7 +117,7 @@ namespace Grand_Class_Melee
         {
             int oldRed = currentRed;
             currentRed += 8;
-            if (currentRed > 255)
+            if (currentRed < oldRed)
                 currentRed = 0;
             if (oldRed != currentRed)
             {
@@ -130,7 +131,7 @@ namespace Grand_Class_Melee
         {
             int oldGreen = currentGreen;
             currentGreen -= 8;
-            if (currentGreen < 0)
+            if (currentGreen > oldGreen)
                 currentGreen = 255;
             if (oldGreen != currentGreen)
             {
@@ -144,7 +145,7 @@ namespace Grand_Class_Melee
         {
             int oldGreen = currentGreen;
             currentGreen += 8;
-            if (currentGreen > 255)
+            if (currentGreen < oldGreen)
                 currentGreen = 0;
             if (oldGreen != currentGreen)
             {
@@ -158,7 +159,7 @@ namespace Grand_Class_Melee
         {
             int oldBlue = currentBlue;
             currentBlue -= 8;
-            if (currentBlue < 0)
+            if (currentBlue > oldBlue)
                 currentBlue = 255;
             if (oldBlue != currentBlue)
             {
@@ -172,7 +173,7 @@ namespace Grand_Class_Melee
         {
             int oldBlue = currentBlue;
             currentBlue += 8;
-            if (currentBlue > 255)
+            if (currentBlue < oldBlue)
                 currentBlue = 0;
             if (oldBlue != currentBlue)
             {

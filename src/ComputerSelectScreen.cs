@@ -258,6 +258,10 @@ namespace Grand_Class_Melee
                     startingJobs[SelectedComp].Scale = Fonts.scale_ComputerSelect;
                 }
             }
+            else
+            {
+                startingJobs[SelectedComp].Scale = Fonts.scale_ComputerSelect;
+            }
         }
 
         /// <summary>
@@ -283,6 +287,10 @@ namespace Grand_Class_Melee
                 {
                     startingJobs[SelectedComp].Scale = Fonts.scale_ComputerSelect;
                 }
+            }
+            else
+            {
+                startingJobs[SelectedComp].Scale = Fonts.scale_ComputerSelect;
             }
         }
 
@@ -631,6 +639,7 @@ namespace Grand_Class_Melee
                         {
                             computerSelectionState = ComputerSelectionState.DifficultySelect;
                             team_selects[SelectedComp][new_team].OnDeselect();
+                            difficulties[SelectedComp].OnSelect();
                         }
 
                         // The frame tint takes the chosen selector's colour, so the frame always
@@ -665,6 +674,7 @@ namespace Grand_Class_Melee
                     {
                         computerSelectionState = ComputerSelectionState.TeamSelect;
                         startingJobs[SelectedComp].OnDeselect();
+                        team_selects[SelectedComp][(selected_team[SelectedComp] - 1)].OnSelect();
                     }
                     break;
                 default:

@@ -33,7 +33,7 @@ namespace Grand_Class_Melee
             countPosition = new Vector2(Window.Width / 2, Window.Height / 2);
 
             origin1 = Fonts.Font.MeasureString("1") / 2;
-            origin2 = Fonts.Font.MeasureString("Go!") / 2;
+            origin2 = Fonts.Font.MeasureString("GO!") / 2;
 
             // Assumes the rb tracks are consecutive enum values in biome order and that biomes start
             // at 1; Biome.Random would give the value before rbWood.

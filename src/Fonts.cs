@@ -116,12 +116,13 @@ namespace Grand_Class_Melee
             // Some variable to help with the counte
             for (int j = 0, pos = 0; (text.Length - pos > maximumPlayersPerLine) && j < maximumLines; j++)
             {
-                // next_space is never read. Each scan begins at pos, so a line is measured from
-                // the previous break.
+                // next_space is never read. Each scan begins at pos, and a line is measured from
+                // its first character, the one after the previous break.
                 int next_space = text.IndexOf(' ', 0);
                 int end_space = pos;
+                int lineStart = j == 0 ? 0 : pos + 1;
 
-                while ((end_space >= 0) && (end_space < maximumPlayersPerLine))
+                while ((end_space >= 0) && (end_space - lineStart < maximumPlayersPerLine))
                 {
                     pos = end_space;
                     end_space = text.IndexOf(' ', pos + 1);

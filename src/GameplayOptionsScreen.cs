@@ -182,6 +182,7 @@ namespace Grand_Class_Melee
                 hitboxes.Left += hitboxesLeftSelect;
                 hitboxes.Right += hitboxesRightSelect;
             }
+            menuObjects.Add(hitboxes);
 
             MenuObject_button button = new MenuObject_button(ButtonStyle.Pinkbrick, new Vector2(Window.Width / 2, Window.Height - 110), fontScale, Vector2.Zero, "Back");
             button.Confirm += OnCancel;

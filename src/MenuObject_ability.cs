@@ -346,17 +346,19 @@ namespace Grand_Class_Melee
 					// the description.
 					v = new Vector2(0, Fonts.Font.LineSpacing * Fonts.scale_PlayerMenu_Casttime * (transfer_offset + 1f) * 4f);
 				}
+				// The screen's fade caps copies, so the stored colours come back with it.
+				Color casttime_value_color = casttime_color, cooldown_value_color = cooldown_color;
 				casttime_name_color.A = Math.Min(casttime_name_color.A, TransitionAlpha);
-				casttime_color.A = Math.Min(casttime_color.A, TransitionAlpha);
+				casttime_value_color.A = Math.Min(casttime_color.A, TransitionAlpha);
 				cooldown_name_color.A = Math.Min(cooldown_name_color.A, TransitionAlpha);
-				cooldown_color.A = Math.Min(cooldown_color.A, TransitionAlpha);
+				cooldown_value_color.A = Math.Min(cooldown_color.A, TransitionAlpha);
 				if (castable)
 				{
 					casttime_name.Draw(spriteBatch, v, casttime_name_color);
-					casttime.Draw(spriteBatch, v, casttime_color);
+					casttime.Draw(spriteBatch, v, casttime_value_color);
 
 					cooldown_name.Draw(spriteBatch, v, cooldown_name_color);
-					cooldown.Draw(spriteBatch, v, cooldown_color);
+					cooldown.Draw(spriteBatch, v, cooldown_value_color);
 				}
 				else
 				{

@@ -127,19 +127,22 @@ namespace Grand_Class_Melee
         }
 
         /// <summary>
-        /// Both frame modes hide the metal border, clearing any placing shown by Place.
+        /// Both frame modes hide the metal border and show the flash layer again, clearing any
+        /// placing shown by Place.
         /// </summary>
         public void Frame1()
         {
             flashes[0].PlayAnimation("Scoring");
             PlayAnimation("frame1");
             metalBorder.Enabled = false;
+            flashes[1].Enabled = true;
         }
         public void Frame2()
         {
             flashes[0].PlayAnimation("Select");
             PlayAnimation("frame2");
             metalBorder.Enabled = false;
+            flashes[1].Enabled = true;
         }
         /// <summary>
         /// Place is 0 for first through 3 for last; any other value leaves the animation name

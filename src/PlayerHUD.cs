@@ -368,15 +368,15 @@ namespace Grand_Class_Melee {
                     }
                     orb_sources[i].Y = 2 * orb_frame.Y;
                 }
-                // A flash of 160 ms plays when a cooldown or a cast ends. The third rule also sets
-                // it each frame while the cooldown is at zero, for abilities with no cast time.
+                // A flash of 160 ms plays when a cooldown or a cast ends, and for abilities with no
+                // cast time when a cast sets the resting cooldown to zero or more.
                 if (previous_cooldown[i] > 0 && current_cooldown[i] <= 0) {
                     orb_timer[i] = 40 * 4;
                 }
                 if (previous_casttime[i] > 0 && current_casttime[i] <= 0) {
                     orb_timer[i] = 40 * 4;
                 }
-                if (previous_cooldown[i] <= 0 && current_cooldown[i] >= 0 && casttime[i] <= 0) {
+                if (previous_cooldown[i] < 0 && current_cooldown[i] >= 0 && casttime[i] <= 0) {
                     orb_timer[i] = 40 * 4;
                 }
                 if (currentHealth <= 0) {

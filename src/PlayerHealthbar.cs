@@ -39,7 +39,7 @@ namespace Grand_Class_Melee
         }
 
         HealthBarState state;
-        int timer;
+        int timer = -1;
         double previousHealth;
         double currentHealth;
         double previousStamina;

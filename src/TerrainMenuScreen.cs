@@ -334,6 +334,7 @@ namespace Grand_Class_Melee
 			// non-premultiplied blending.
 			spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 			Color color = Color.White;
+			color.A = alpha;
 			// Origin 640,720 at scale .5 anchors the bottom centre of each texture on the
 			// quarter-width points.
 			spriteBatch.Draw(leftSpot, uiplace1, null, color, 0, new Vector2(640, 720), .5f, SpriteEffects.None, 0);

@@ -76,6 +76,14 @@ public class MenuTests
         Assert.False(ScreenManager.DynamicZoom);
         game.Press(Keys.Right);
         Assert.True(ScreenManager.DynamicZoom);
+
+        game.Press(Keys.Down);
+        game.Press(Keys.Down);
+        game.Press(Keys.Down);
+        game.Press(Keys.Right);
+        Assert.True(ScreenManager.DrawHitboxes);
+        game.Press(Keys.Right);
+        Assert.False(ScreenManager.DrawHitboxes);
     }
 
     /// <summary>

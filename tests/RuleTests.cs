@@ -120,6 +120,11 @@ public class RuleTests
         }
     }
 
+    [Fact]
+    public void LongTextBreaksIntoEveryLineItNeeds()
+    {
+        Assert.Equal("aaaa bbbb\ncccc dddd\neeee", Fonts.BreakTextIntoLines("aaaa bbbb cccc dddd eeee", 10, 3));
+    }
 
     /// <summary>
     /// A physical ability interrupted after its first cell plays all its cells when it is used
@@ -143,6 +148,26 @@ public class RuleTests
         Assert.Equal(3, ticks);
     }
 
+    /// <summary>
+    /// A new bar draws nothing until health changes.
+    /// </summary>
+    [Fact]
+    public void HealthBarStaysHiddenUntilHealthChanges()
+    {
+        PlayerHealthbar bar = new PlayerHealthbar();
+        bar.Update(16);
+        RenderTarget2D target = new RenderTarget2D(game.GraphicsDevice, 64, 64);
+        SpriteBatch batch = new SpriteBatch(game.GraphicsDevice);
+        game.GraphicsDevice.SetRenderTarget(target);
+        game.GraphicsDevice.Clear(Color.Transparent);
+        batch.Begin();
+        bar.Draw(new GameTime(), batch, new Vector3(32, 40, 0), new Rectangle(0, 0, Window.Width, Window.Height));
+        batch.End();
+        game.GraphicsDevice.SetRenderTarget(null);
+        Color[] pixels = new Color[64 * 64];
+        target.GetData(pixels);
+        Assert.All(pixels, pixel => Assert.Equal(0, pixel.A));
+    }
 
     /// <summary>
     /// Going back to the track still playing while a change fades it out keeps that track.
