@@ -73,8 +73,8 @@ namespace Grand_Class_Melee
 
         public void Update(int elapsedTime)
         {
-            // Once the last phase runs the timer below zero, Update does nothing more and Draw
-            // hides the bar until the next HealthChange.
+            // A new bar's timer starts below zero, as does one whose last phase has run, so
+            // Update does nothing more and Draw hides the bar until the next HealthChange.
             if (timer >= 0)
             {
                 this.timer -= elapsedTime;
