@@ -217,7 +217,7 @@ namespace Grand_Class_Melee
                 }
             }
 
-            List<Player> allies;
+            List<Player> targets;
             Rectangle hitBox;
             Vector3 move;
             int x, xg, y, yg;
@@ -227,15 +227,15 @@ namespace Grand_Class_Melee
                 // cells open.
                 if (effect.StatChanges.Length > 0 && !effect.Benign)
                 {
-                    allies = new List<Player>();
+                    targets = new List<Player>();
                     if (effect.Target == Target.Enemy)
                     {
                         //only want to hear effects done on us
-                        allies = PlayerManager.EnemyPlayers(effect.PlayerIndex);
+                        targets = PlayerManager.EnemyPlayers(effect.PlayerIndex);
                     }
-                    // allies is left empty unless the effect targets enemies, so only effects
+                    // targets is left empty unless the effect targets enemies, so only effects
                     // whose enemy list includes this player block cells.
-                    if (allies.Contains(this))
+                    if (targets.Contains(this))
                     {
                         hitBox = effect.HitBox;
                         move = effect.MovementVector;
@@ -245,11 +245,11 @@ namespace Grand_Class_Melee
                             // Grows the hitbox backward along the motion by 20 times the velocity.
                             // For example, a move of (3, 0) adds 60 pixels behind the sprite, so
                             // the effect's travel line is avoided as well as its current spot.
-                            int yRash = (int)Math.Min(move.Y * 20, 0);
-                            int yRush = (int)Math.Max(move.Y * 20, 0);
-                            int xRash = (int)Math.Min(move.X * 20, 0);
-                            int xRush = (int)Math.Max(move.X * 20, 0);
-                            hitBox = new Rectangle(hitBox.X + xRash, hitBox.Y + yRash, hitBox.Width + xRush - xRash, hitBox.Height + yRush - yRash);
+                            int yMin = (int)Math.Min(move.Y * 20, 0);
+                            int yMax = (int)Math.Max(move.Y * 20, 0);
+                            int xMin = (int)Math.Min(move.X * 20, 0);
+                            int xMax = (int)Math.Max(move.X * 20, 0);
+                            hitBox = new Rectangle(hitBox.X + xMin, hitBox.Y + yMin, hitBox.Width + xMax - xMin, hitBox.Height + yMax - yMin);
                         }
                         // Steps through the hitbox in 32-pixel strides, using inclusive bounds, so
                         // the edge cells are blocked too.
@@ -813,28 +813,28 @@ namespace Grand_Class_Melee
         {
             get
             {
-                int[] arr = new int[(int)MovementMood.Count];
+                int[] odds = new int[(int)MovementMood.Count];
                 switch (Personality)
                 {
                     case Personality.Magic:
-                        arr[(int)MovementMood.GetClose] = 1;
-                        arr[(int)MovementMood.GetFar] = 30;
-                        arr[(int)MovementMood.StayStill] = 0;
+                        odds[(int)MovementMood.GetClose] = 1;
+                        odds[(int)MovementMood.GetFar] = 30;
+                        odds[(int)MovementMood.StayStill] = 0;
                         break;
 
                     case Personality.Melee:
-                        arr[(int)MovementMood.GetClose] = 5;
-                        arr[(int)MovementMood.GetFar] = 1;
-                        arr[(int)MovementMood.StayStill] = 0;
+                        odds[(int)MovementMood.GetClose] = 5;
+                        odds[(int)MovementMood.GetFar] = 1;
+                        odds[(int)MovementMood.StayStill] = 0;
                         break;
 
                     case Personality.Speed:
-                        arr[(int)MovementMood.GetClose] = 1;
-                        arr[(int)MovementMood.GetFar] = 10;
-                        arr[(int)MovementMood.StayStill] = 0;
+                        odds[(int)MovementMood.GetClose] = 1;
+                        odds[(int)MovementMood.GetFar] = 10;
+                        odds[(int)MovementMood.StayStill] = 0;
                         break;
                 }
-                return arr;
+                return odds;
             }
         }
 
@@ -845,8 +845,7 @@ namespace Grand_Class_Melee
         {
             get
             {
-                Personality personality = Personality;
-                switch (personality)
+                switch (Personality)
                 {
                     case Personality.Magic:
                         return 300 + Difference;

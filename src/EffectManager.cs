@@ -81,8 +81,8 @@ namespace Grand_Class_Melee
 			// entries cannot replace a default of the same name.
 			m_effects = new Dictionary<string, SpellEffect>();
 			//load default spell effects
-			GCMFile em = new GCMFile(Microsoft.Xna.Framework.TitleContainer.OpenStream("Content/Data/projectiles.gcfx"));
-			LoadSpellEffectsFromFile("Default", em);
+			GCMFile effectFile = new GCMFile(Microsoft.Xna.Framework.TitleContainer.OpenStream("Content/Data/projectiles.gcfx"));
+			LoadSpellEffectsFromFile("Default", effectFile);
 
 			//Load custom spell effects - might be overriden!
 			LoadCustomEffects();
@@ -91,9 +91,9 @@ namespace Grand_Class_Melee
 		/// <summary>
 		/// load all workshop spell effects
 		/// </summary>
-		public static void LoadWorksopEffects()
+		public static void LoadWorkshopEffects()
 		{
-			//run through workshop srackpacks
+			//run through workshop folders
 			string[] workshopDirectories = Directory.GetDirectories(@"Content/Data/Workshop/");
 			// The folder name becomes the tree name for every effect it holds.
 			foreach (string directory in workshopDirectories)
@@ -110,8 +110,8 @@ namespace Grand_Class_Melee
 					if (_file.Substring(_file.Length - 5) != ".gcfx") continue;
 
 					//load the file
-					GCMFile em = new GCMFile(Microsoft.Xna.Framework.TitleContainer.OpenStream(path));
-					LoadSpellEffectsFromFile(Path.GetFileName(directory), em);
+					GCMFile effectFile = new GCMFile(Microsoft.Xna.Framework.TitleContainer.OpenStream(path));
+					LoadSpellEffectsFromFile(Path.GetFileName(directory), effectFile);
 				}
 			}
 		}
@@ -130,8 +130,8 @@ namespace Grand_Class_Melee
 				if (path.Substring(path.Length - 5) != ".gcfx") continue;
 
 				//load the file
-				GCMFile em = new GCMFile(Microsoft.Xna.Framework.TitleContainer.OpenStream(path));
-				LoadSpellEffectsFromFile("Custom", em);
+				GCMFile effectFile = new GCMFile(Microsoft.Xna.Framework.TitleContainer.OpenStream(path));
+				LoadSpellEffectsFromFile("Custom", effectFile);
 			}
 		}
 
@@ -292,11 +292,11 @@ namespace Grand_Class_Melee
 							createInFront = false;
 						break;
 					case EffectSplitType.OutroSound:
-						GameSound gs = GameSound.None;
+						GameSound outroGameSound = GameSound.None;
 						// A known GameSound is stored by its enum name; any other text is kept as
 						// given.
-						if (Enum.TryParse(splits[i], out gs) == true)
-							outroSound = gs.ToString();
+						if (Enum.TryParse(splits[i], out outroGameSound) == true)
+							outroSound = outroGameSound.ToString();
 						else
 							outroSound = splits[i];
 						break;
@@ -332,9 +332,9 @@ namespace Grand_Class_Melee
 							dropTime = 0f;
 						break;
 					case EffectSplitType.DropSound:
-						GameSound gs2 = GameSound.None;
-						if (Enum.TryParse(splits[i], out gs2) == true)
-							dropSound = gs2.ToString();
+						GameSound dropGameSound = GameSound.None;
+						if (Enum.TryParse(splits[i], out dropGameSound) == true)
+							dropSound = dropGameSound.ToString();
 						else
 							dropSound = splits[i];
 						break;

@@ -36,7 +36,7 @@ namespace Grand_Class_Melee
             Animations[0].MillisecondsPerFrame = 100 - rng;
             // Integer division gives steps of 3/4: rng 0 gives 3, rng 59 gives 6.75; the drift
             // sideways is a quarter of that.
-            float rngModif = ((float)(rng / 10 + 4)) * 3.0f / 4.0f;
+            float rngModif = (rng / 10 + 4) * 3.0f / 4.0f;
             float rngModif2 = rngModif / 4.0f;
             RotationSpeed = (float)(rng / 10.0f + 4.0f) / 120.0f;
             // Three times in four the leaf enters from the edge it travels away from; otherwise
@@ -77,7 +77,7 @@ namespace Grand_Class_Melee
             if (d == Direction) return;
             Direction = d;
             int rng = random.Next(60);
-            float rngModif = ((float)(rng / 10 + 4)) * 3.0f / 4.0f;
+            float rngModif = (rng / 10 + 4) * 3.0f / 4.0f;
             float rngModif2 = rngModif / 4.0f;
             switch (Direction)
             {

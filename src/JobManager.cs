@@ -154,12 +154,12 @@ namespace Grand_Class_Melee
             if (!m_jobTrees["Default"].ItemList.ContainsKey(jobName))
                 return -1;
 
-            int lcv = 0;
+            int index = 0;
             foreach (KeyValuePair<string, Job> pair in m_jobTrees["Default"].ItemList)
             {
                 if (pair.Key == jobName)
-                    return lcv;
-                lcv++;
+                    return index;
+                index++;
             }
             return -1;
         }
@@ -527,8 +527,7 @@ namespace Grand_Class_Melee
                     case AbilitySplitType.Projectile:
                         if (String.IsNullOrEmpty(split[i]))
                             break;
-                        string proj = split[i];
-                        projectile = proj;
+                        projectile = split[i];
                         break;
 
                     case AbilitySplitType.Technique:

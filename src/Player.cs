@@ -1164,7 +1164,7 @@ namespace Grand_Class_Melee
 									// period, so a target that stays in range stays slowed without
 									// a gap.
 									p.addStatus(Status.SlowedByAura, 2.26);
-									p.slowMoveTimer = (int)Math.Max(2260, p.slowMoveTimer);
+									p.slowMoveTimer = Math.Max(2260, p.slowMoveTimer);
 								}
 							}
 							if (DoSound)
@@ -1363,9 +1363,9 @@ namespace Grand_Class_Melee
 							// ForceAttack plays the slash and puts the player in Attacking as the
 							// lunge lands; the lunge hits for the current Attack.
 							ForceAttack();
-							Effect pound = new Effect("Lunge", PlayerIndex, Position, Target.Enemy, new StatChange(Attack));
+							Effect lunge = new Effect("Lunge", PlayerIndex, Position, Target.Enemy, new StatChange(Attack));
 							SoundManager.PlaySound(GameSound.Bigblow1);
-							EffectsToAdd.Add(pound);
+							EffectsToAdd.Add(lunge);
 							blinkingTimer = 500;
 						}
 						else
@@ -1744,28 +1744,28 @@ namespace Grand_Class_Melee
 				{
 					if (changeStat < 0) // damage
 					{
-						bool quote = false;
+						bool immune = false;
 						switch (statChange.DamageType)
 						{
 							case DamageType.Magic:
 								// Magic damage is quartered, not removed, by DamageQuarterMagical;
-								// it still sets quote, so the immunity sound and effect play.
+								// it still sets immune, so the immunity sound and effect play.
 								if (statusList.Contains(Status.DamageQuarterMagical))
 								{
 									changeStat /= 4d;
-													quote = true;
+									immune = true;
 								}
 								break;
 							case DamageType.Arrow:
 								if (statusList.Contains(Status.ArrowImmune))
 								{
 									changeStat = 0;
-									quote = true;
+									immune = true;
 								}
 								break;
 							default:
 								// WildAegis quarters damage and plays its own feedback without
-								// setting quote; PhysicalImmune or ThrustImmune can still zero the
+								// setting immune; PhysicalImmune or ThrustImmune can still zero the
 								// damage afterwards.
 								if (statusList.Contains(Status.WildAegis) && (isGrass || isWater))
 								{
@@ -1776,12 +1776,12 @@ namespace Grand_Class_Melee
 								if (statusList.Contains(Status.PhysicalImmune))
 								{
 									changeStat = 0;
-									quote = true;
+									immune = true;
 								}
 								if (statusList.Contains(Status.ThrustImmune) && statChange.DamageType == DamageType.Thrust)
 								{
 									changeStat = 0;
-									quote = true;
+									immune = true;
 								}
 								break;
 						}
@@ -1814,9 +1814,9 @@ namespace Grand_Class_Melee
 						if (statusList.Contains(Status.NoDamage))
 						{
 							changeStat = 0;
-							quote = true;
+							immune = true;
 						}
-						if (quote)
+						if (immune)
 						{
 							SoundManager.PlaySound(GameSound.Immunityting);
 							EffectsToAdd.Add(new Effect("Waterwink", PlayerIndex, Position, Target.None));

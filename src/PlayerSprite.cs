@@ -232,7 +232,7 @@ namespace Grand_Class_Melee
 						{
 							// Idle gets faster as health drops. At full health 480 ms per frame,
 							// at zero health 240 ms.
-							return (int)(idleAnimationSpeed * (1d + (double)health) / 2d);
+							return (int)(idleAnimationSpeed * (1d + health) / 2d);
 						}
 					case PlayerState.Strafing:
 						{
@@ -587,8 +587,8 @@ namespace Grand_Class_Melee
             // The world is drawn in zoom rectangle coordinates and scaled to the window. Height Z
             // raises the sprite on screen, while the shadow stays at ground Y.
             Vector2 scalar = new Vector2((float)Window.Width / (float)zoom.Width, (float)Window.Height / (float)zoom.Height);
-            float xOffset = (float)zoom.X;
-            float yOffset = (float)zoom.Y;
+            float xOffset = zoom.X;
+            float yOffset = zoom.Y;
             Vector2 spritePosition = new Vector2((Position.X - xOffset)*scalar.X, (Position.Y - Position.Z - yOffset) * scalar.Y);
             
             if(depth == 0)

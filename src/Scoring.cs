@@ -38,9 +38,9 @@ namespace Grand_Class_Melee
             if (battleMode != BattleMode.Battle)
             {
                 // Stored weights are offset by 10, so a stored 10 means weight 0 and a stored 15
-                // means +5. The ranked modes always use the fixed preset row 5; a Local Battle
-                // uses the preset chosen in Options > Scoring.
-                ret = CustomScoringMenuScreen.presetScores[5, (int)scoringType] - 10;
+                // means +5. The ranked modes always use the fixed Tournament preset; a Local
+                // Battle uses the preset chosen in Options > Scoring.
+                ret = CustomScoringMenuScreen.presetScores[(int)ScoringPreset.Tournament, (int)scoringType] - 10;
             }
             else
             {

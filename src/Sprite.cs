@@ -376,7 +376,7 @@ namespace Grand_Class_Melee
 
                 // Each DepthType step moves depth by .16, and screen height adds up to 1/6 on top.
                 // For example, HUD as 0 at the top gives about 1.147 before clamping.
-                float layerDepth = (1 - ((position.Y / Window.Height))) / (float)6 + (1 - ((16 * (int)DepthType + 2) / (float)100));
+                float layerDepth = (1 - ((position.Y / Window.Height))) / 6f + (1 - ((16 * (int)DepthType + 2) / 100f));
 
                 if (Texture != null)
                     spriteBatch.Draw(Texture, position, SourceRectangle, spriteColor, Rotation, frameOrigin, .5f * screenScale * Scale, SpriteEffects.None, layerDepth);

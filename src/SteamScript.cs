@@ -372,7 +372,7 @@ namespace Grand_Class_Melee
             // Runs even when the query failed, so the workshop jobs and effects still load from
             // whatever folders remain.
             JobManager.LoadWorkshopJobs();
-            EffectManager.LoadWorksopEffects();
+            EffectManager.LoadWorkshopEffects();
         }
         private void OnNumberOfCurrentPlayers(NumberOfCurrentPlayers_t pCallback, bool bIOFailure)
         {

@@ -178,7 +178,7 @@ namespace Grand_Class_Melee
         {
             // Integer division happens before the float cast, so an odd tile size would lose half
             // a pixel.
-            get { return new Vector2((float)(TileSize.X / 2), (float)(TileSize.Y / 2)); }
+            get { return new Vector2(TileSize.X / 2, TileSize.Y / 2); }
         }
 
         Texture2D autoTileTexture;
@@ -1205,56 +1205,56 @@ namespace Grand_Class_Melee
                             this.tiles[i * 2 + 1, j * 2 + 1].SetObstacle(ObstacleType.Rock);
                             break;
                         case ObstacleType.Log:
-                            this.tiles[i * 2, j * 2].SetObstacle((byte)1, ObstacleType.Log);
+                            this.tiles[i * 2, j * 2].SetObstacle(1, ObstacleType.Log);
                             this.tiles[i * 2 + 1, j * 2].SetObstacle(ObstacleType.Log);
                             this.tiles[i * 2, j * 2 + 1].SetObstacle(ObstacleType.Log);
                             this.tiles[i * 2 + 1, j * 2 + 1].SetObstacle(ObstacleType.Log);
 
                             // Multi-cell obstacles write into the tiles of the cells to the right
                             // and below; placement keeps those inside the grid.
-                            this.tiles[i * 2 + 2, j * 2].SetObstacle((byte)2, ObstacleType.Log);
+                            this.tiles[i * 2 + 2, j * 2].SetObstacle(2, ObstacleType.Log);
                             this.tiles[i * 2 + 3, j * 2].SetObstacle(ObstacleType.Log);
                             this.tiles[i * 2 + 2, j * 2 + 1].SetObstacle(ObstacleType.Log);
                             this.tiles[i * 2 + 3, j * 2 + 1].SetObstacle(ObstacleType.Log);
                             break;
                         case ObstacleType.Stump:
-                            this.tiles[i * 2, j * 2].SetObstacle((byte)1, ObstacleType.Stump);
+                            this.tiles[i * 2, j * 2].SetObstacle(1, ObstacleType.Stump);
                             this.tiles[i * 2 + 1, j * 2].SetObstacle(ObstacleType.Stump);
                             this.tiles[i * 2, j * 2 + 1].SetObstacle(ObstacleType.Stump);
                             this.tiles[i * 2 + 1, j * 2 + 1].SetObstacle(ObstacleType.Stump);
 
-                            this.tiles[i * 2 + 2, j * 2].SetObstacle((byte)2, ObstacleType.Stump);
+                            this.tiles[i * 2 + 2, j * 2].SetObstacle(2, ObstacleType.Stump);
                             this.tiles[i * 2 + 3, j * 2].SetObstacle(ObstacleType.Stump);
                             this.tiles[i * 2 + 2, j * 2 + 1].SetObstacle(ObstacleType.Stump);
                             this.tiles[i * 2 + 3, j * 2 + 1].SetObstacle(ObstacleType.Stump);
 
-                            this.tiles[i * 2, j * 2 + 2].SetObstacle((byte)5, ObstacleType.Stump);
+                            this.tiles[i * 2, j * 2 + 2].SetObstacle(5, ObstacleType.Stump);
                             this.tiles[i * 2 + 1, j * 2 + 2].SetObstacle(ObstacleType.Stump);
                             this.tiles[i * 2, j * 2 + 3].SetObstacle(ObstacleType.Stump);
                             this.tiles[i * 2 + 1, j * 2 + 3].SetObstacle(ObstacleType.Stump);
 
-                            this.tiles[i * 2 + 2, j * 2 + 2].SetObstacle((byte)6, ObstacleType.Stump);
+                            this.tiles[i * 2 + 2, j * 2 + 2].SetObstacle(6, ObstacleType.Stump);
                             this.tiles[i * 2 + 3, j * 2 + 2].SetObstacle(ObstacleType.Stump);
                             this.tiles[i * 2 + 2, j * 2 + 3].SetObstacle(ObstacleType.Stump);
                             this.tiles[i * 2 + 3, j * 2 + 3].SetObstacle(ObstacleType.Stump);
                             break;
                         case ObstacleType.Tree:
-                            this.tiles[i * 2, j * 2].SetObstacle((byte)1, ObstacleType.Tree);
+                            this.tiles[i * 2, j * 2].SetObstacle(1, ObstacleType.Tree);
                             this.tiles[i * 2 + 1, j * 2].SetObstacle(ObstacleType.Tree);
                             this.tiles[i * 2, j * 2 + 1].SetObstacle(ObstacleType.Tree);
                             this.tiles[i * 2 + 1, j * 2 + 1].SetObstacle(ObstacleType.Tree);
 
-                            this.tiles[i * 2 + 2, j * 2].SetObstacle((byte)2, ObstacleType.Tree);
+                            this.tiles[i * 2 + 2, j * 2].SetObstacle(2, ObstacleType.Tree);
                             this.tiles[i * 2 + 3, j * 2].SetObstacle(ObstacleType.Tree);
                             this.tiles[i * 2 + 2, j * 2 + 1].SetObstacle(ObstacleType.Tree);
                             this.tiles[i * 2 + 3, j * 2 + 1].SetObstacle(ObstacleType.Tree);
 
-                            this.tiles[i * 2, j * 2 + 2].SetObstacle((byte)5, ObstacleType.Tree);
+                            this.tiles[i * 2, j * 2 + 2].SetObstacle(5, ObstacleType.Tree);
                             this.tiles[i * 2 + 1, j * 2 + 2].SetObstacle(ObstacleType.Tree);
                             this.tiles[i * 2, j * 2 + 3].SetObstacle(ObstacleType.Tree);
                             this.tiles[i * 2 + 1, j * 2 + 3].SetObstacle(ObstacleType.Tree);
 
-                            this.tiles[i * 2 + 2, j * 2 + 2].SetObstacle((byte)6, ObstacleType.Tree);
+                            this.tiles[i * 2 + 2, j * 2 + 2].SetObstacle(6, ObstacleType.Tree);
                             this.tiles[i * 2 + 3, j * 2 + 2].SetObstacle(ObstacleType.Tree);
                             this.tiles[i * 2 + 2, j * 2 + 3].SetObstacle(ObstacleType.Tree);
                             this.tiles[i * 2 + 3, j * 2 + 3].SetObstacle(ObstacleType.Tree);
@@ -1289,22 +1289,22 @@ namespace Grand_Class_Melee
                         case ObstacleType.Misc:
                             // Misc obstacles are stored as trees, so IsTree and IsObstacle treat
                             // them the same; only the image index and canopy differ.
-                            this.tiles[i * 2, j * 2].SetObstacle((byte)3, ObstacleType.Tree);
+                            this.tiles[i * 2, j * 2].SetObstacle(3, ObstacleType.Tree);
                             this.tiles[i * 2 + 1, j * 2].SetObstacle(ObstacleType.Tree);
                             this.tiles[i * 2, j * 2 + 1].SetObstacle(ObstacleType.Tree);
                             this.tiles[i * 2 + 1, j * 2 + 1].SetObstacle(ObstacleType.Tree);
 
-                            this.tiles[i * 2 + 2, j * 2].SetObstacle((byte)4, ObstacleType.Tree);
+                            this.tiles[i * 2 + 2, j * 2].SetObstacle(4, ObstacleType.Tree);
                             this.tiles[i * 2 + 3, j * 2].SetObstacle(ObstacleType.Tree);
                             this.tiles[i * 2 + 2, j * 2 + 1].SetObstacle(ObstacleType.Tree);
                             this.tiles[i * 2 + 3, j * 2 + 1].SetObstacle(ObstacleType.Tree);
 
-                            this.tiles[i * 2, j * 2 + 2].SetObstacle((byte)7, ObstacleType.Tree);
+                            this.tiles[i * 2, j * 2 + 2].SetObstacle(7, ObstacleType.Tree);
                             this.tiles[i * 2 + 1, j * 2 + 2].SetObstacle(ObstacleType.Tree);
                             this.tiles[i * 2, j * 2 + 3].SetObstacle(ObstacleType.Tree);
                             this.tiles[i * 2 + 1, j * 2 + 3].SetObstacle(ObstacleType.Tree);
 
-                            this.tiles[i * 2 + 2, j * 2 + 2].SetObstacle((byte)8, ObstacleType.Tree);
+                            this.tiles[i * 2 + 2, j * 2 + 2].SetObstacle(8, ObstacleType.Tree);
                             this.tiles[i * 2 + 3, j * 2 + 2].SetObstacle(ObstacleType.Tree);
                             this.tiles[i * 2 + 2, j * 2 + 3].SetObstacle(ObstacleType.Tree);
                             this.tiles[i * 2 + 3, j * 2 + 3].SetObstacle(ObstacleType.Tree);

@@ -250,7 +250,7 @@ namespace Grand_Class_Melee
                 // Depth falls from about .83 at the screen top to .66 at the bottom, so lower
                 // obstacles draw in front of higher ones. Flat decorations are pinned down with
                 // the ground instead.
-                float layerDepth = (1 - ((drawPosition.Y / Window.Height))) / (float)6 + .66f;
+                float layerDepth = (1 - ((drawPosition.Y / Window.Height))) / 6f + .66f;
                 if (ObstacleType == ObstacleType.Flavour || ObstacleType == ObstacleType.Flower || ObstacleType == ObstacleType.Patch)
                     layerDepth = .9901f;
                 spriteBatch.Draw(obstacleTexture, drawPosition, ObstacleSourceRectangle, Color.White, 0, Terrain.TileOrigin, screenScale, SpriteEffects.None, layerDepth);

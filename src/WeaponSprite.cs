@@ -58,8 +58,8 @@ namespace Grand_Class_Melee
 
                 // Centring comes after the swap so that it uses the final width and height. With
                 // Right facing, position (100,100) gives X 124-19=105 and Y 92-21=71.
-                hitbox.X -= (int)(hitbox.Width / 2);
-                hitbox.Y -= (int)(hitbox.Height / 2);
+                hitbox.X -= hitbox.Width / 2;
+                hitbox.Y -= hitbox.Height / 2;
 
                 return hitbox;
             

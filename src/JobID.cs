@@ -5,7 +5,7 @@ namespace Grand_Class_Melee
     /// of an enum should be ordered by it's index and have a ".ToString()" added onto the
     /// end for parsing.
     /// </summary>
-    public enum JoabID
+    public enum JobID
     {
         /// <summary>
         /// Values are given outright because saved data and parsing use the numbers; None is 0 and
