@@ -28,7 +28,7 @@ namespace Grand_Class_Melee
             }
         }
 
-        private static bool[] newCheevos = new bool[36];
+        private static bool[] newCheevos = new bool[(int)Achievement.count];
 
         private Achievement_t[] m_Achievements;
         private CGameID m_GameID;
@@ -74,8 +74,8 @@ namespace Grand_Class_Melee
 
             // 36 entries, one per Achievement value 0 to 35. Update indexes this array by casting
             // the enum.
-            m_Achievements = new Achievement_t[36];
-            for (int i = 0; i < 36; i++)
+            m_Achievements = new Achievement_t[(int)Achievement.count];
+            for (int i = 0; i < (int)Achievement.count; i++)
             {
                 m_Achievements[i] = new Achievement_t((Achievement)i);
             }

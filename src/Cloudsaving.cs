@@ -31,8 +31,7 @@ namespace Grand_Class_Melee
 		public static void EncryptAndSerialize<T>(string filename, T obj)
 		{
 
-			string data = null;
-			data = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + fileLocation + filename;
+			string data = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + fileLocation + filename;
 
 			DESCryptoServiceProvider des = new DESCryptoServiceProvider();
 			// Key and IV are ASCII bytes and DES needs 8 bytes each; a value of another length
@@ -51,11 +50,10 @@ namespace Grand_Class_Melee
 
 		public static SaveGameData DecryptAndDeserialize(string filename, string encryptionKey)
 		{
-			string filePath = null;
-			filePath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + fileLocation + filename;
+			string filePath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + fileLocation + filename;
 
-			DESCryptoServiceProvider cryptic = new DESCryptoServiceProvider();
-			ICryptoTransform desdecrypt = cryptic.CreateDecryptor(Encoding.ASCII.GetBytes("8BYTEKEY"),
+			DESCryptoServiceProvider des = new DESCryptoServiceProvider();
+			ICryptoTransform desdecrypt = des.CreateDecryptor(Encoding.ASCII.GetBytes("8BYTEKEY"),
 				Encoding.ASCII.GetBytes(encryptionKey));
 			try
 			{

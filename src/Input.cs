@@ -333,7 +333,7 @@ namespace Grand_Class_Melee
             MouseState mouseState = Mouse.GetState();
             // The position comes straight from the system mouse, not from the stored per-frame
             // states.
-            return new Vector2(mouseState.X, Mouse.GetState().Y);
+            return new Vector2(mouseState.X, mouseState.Y);
         }
         public enum MouseButton
         {
@@ -707,12 +707,12 @@ namespace Grand_Class_Melee
             bool upright = input.X == 0;
             bool up = input.Y < 0;
             bool down = input.Y > 0;
-            bool left = input.X > 0;
-            bool right = input.X < 0;
+            bool right = input.X > 0;
+            bool left = input.X < 0;
 
             if (flat)
             {
-                if (left)
+                if (right)
                     return Direction.Right;
                 return Direction.Left;
             }
@@ -723,12 +723,12 @@ namespace Grand_Class_Melee
                 return Direction.Down;
             }
 
-            if (up && left)
+            if (up && right)
                 return Direction.Right;
-            if (left && down)
+            if (right && down)
                 return Direction.Down;
 
-            if (down && right)
+            if (down && left)
                 return Direction.Left;
             // This is reached only for the remaining diagonal, where Y is negative and X is
             // negative.

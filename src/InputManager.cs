@@ -16,8 +16,8 @@ namespace Grand_Class_Melee {
         /// Nine slots, one per ControllerType value; slot 0 also serves the mouse, and slots 1 to 8
         /// are bound to gamepads 0 to 7 in Reset.
         /// </summary>
-        public static Input[] Inputs = new Input[9];
-        public static bool[] ControllerHasBeenMapped = new bool[9];
+        public static Input[] Inputs = new Input[(int)ControllerType.Count];
+        public static bool[] ControllerHasBeenMapped = new bool[(int)ControllerType.Count];
 
         public static void Initialize() {
             Input = new Nuclex.Input.InputManager();

@@ -115,9 +115,9 @@ namespace Grand_Class_Melee
                 }
                 else
                 {
-                    // Tracks with index 3 or lower restart from the beginning next time. Later
-                    // tracks are paused, so they resume where they left off.
-                    if ((int)currentSongInstance <= 3)
+                    // The biome tracks, Ruin and before, restart from the beginning next time.
+                    // Later tracks are paused, so they resume where they left off.
+                    if (currentSongInstance <= GameMusic.Ruin)
                     {
                         musicInstances[(int)currentSongInstance].Stop();
                     }
@@ -242,8 +242,7 @@ namespace Grand_Class_Melee
             if (string.IsNullOrEmpty(gameSound)) return;
 
             SoundEffect sound;
-            bool succ = GetSound(gameSound, out sound, treeName);
-            if (succ)
+            if (GetSound(gameSound, out sound, treeName))
             {
                 SoundEffectInstance soundInstance = sound.CreateInstance();
                 soundInstance.IsLooped = false;
@@ -413,10 +412,10 @@ namespace Grand_Class_Melee
             }
         }
 
-        public static void ChangeSong(Biome season)
+        public static void ChangeSong(Biome biome)
         {
             // Relies on biome values being one above the matching music values.
-            ChangeSong((GameMusic)(season - 1));
+            ChangeSong((GameMusic)(biome - 1));
         }
 
         private static void StartSongInstance(GameMusic gameMusic)

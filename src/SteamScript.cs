@@ -247,16 +247,16 @@ namespace Grand_Class_Melee
 
         private bool LoadWorkshopItem(SteamUGCDetails_t _UGCDetails, Dictionary<string, bool> directories)
         {
-            ulong punSizeOnDisk = new ulong();
-            uint punTimeStamp = 1024 + 4;
-            string folder = "";
-            bool pbLevacyItem = false;
-            if (!SteamUGC.GetItemInstallInfo(_UGCDetails.m_nPublishedFileId, out punSizeOnDisk, out folder, punTimeStamp, out pbLevacyItem))
+            ulong punSizeOnDisk;
+            uint cchFolderSize = 1024 + 4;
+            string folder;
+            bool pbLegacyItem;
+            if (!SteamUGC.GetItemInstallInfo(_UGCDetails.m_nPublishedFileId, out punSizeOnDisk, out folder, cchFolderSize, out pbLegacyItem))
             {
                 Console.WriteLine("Not installed");
                 return false;
             }
-            Console.WriteLine(string.Format("IsInstalled: {0}\tSizeOnDisk: {1}\tFolder: {2}\tLegacyItem? {3}", true, punSizeOnDisk, folder, pbLevacyItem));
+            Console.WriteLine(string.Format("IsInstalled: {0}\tSizeOnDisk: {1}\tFolder: {2}\tLegacyItem? {3}", true, punSizeOnDisk, folder, pbLegacyItem));
 
             // The item's title becomes the folder name, so the check below rejects titles that
             // would leave the workshop folder.
@@ -435,8 +435,7 @@ namespace Grand_Class_Melee
             for (int i = 0; i < userCount; i++)
             {
                 LeaderboardEntry_t entry;
-                int[] scoreSlot;
-                scoreSlot = new int[3];
+                int[] scoreSlot = new int[3];
                 if (SteamUserStats.GetDownloadedLeaderboardEntry(entries, i, out entry, scoreSlot, 3))
                 {
                     Console.WriteLine("details: " + entry.m_cDetails);

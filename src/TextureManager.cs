@@ -91,12 +91,12 @@ namespace Grand_Class_Melee
                     {
                         // A decode failure returns false right away without trying the built-in
                         // content or the default tree.
-                        using (FileStream titleStream = File.OpenRead(file.FullName))
+                        using (FileStream textureStream = File.OpenRead(file.FullName))
                         {
                             // Create the texture and add it to the dictionary
                             try
                             {
-                                Texture2D newTexture = Texture2D.FromStream(m_graphicsDevice, titleStream);
+                                Texture2D newTexture = Texture2D.FromStream(m_graphicsDevice, textureStream);
                                 textureList.Add(treeName + textureType + textureName + ((textureType == TextureType.PlayersGreyscale) ? "greyscale" : ""), newTexture);
                                 outTexture = newTexture;
                                 return true;
@@ -126,12 +126,12 @@ namespace Grand_Class_Melee
                 {
                     if (file.Name == textureName + ((textureType == TextureType.PlayersGreyscale) ? "_greyscale" : "") + file.Extension && ValidExtension(file.Extension))
                     {
-                        using (FileStream titleStream = File.OpenRead(file.FullName))
+                        using (FileStream textureStream = File.OpenRead(file.FullName))
                         {
                             // Create the texture and add it to the dictionary
                             try
                             {
-                                Texture2D newTexture = Texture2D.FromStream(m_graphicsDevice, titleStream);
+                                Texture2D newTexture = Texture2D.FromStream(m_graphicsDevice, textureStream);
                                 textureList.Add(treeName + textureType + textureName + ((textureType == TextureType.PlayersGreyscale) ? "greyscale" : ""), newTexture);
                                 outTexture = newTexture;
                                 return true;
