@@ -177,8 +177,8 @@ namespace Grand_Class_Melee
             do
             {
                 taken = false;
-                testValue = ScreenManager.Random.Next(8) + 1;
-                for (int i = 0; i < 4; i++)
+                testValue = ScreenManager.Random.Next(Constants.maxPlayerCount) + 1;
+                for (int i = 0; i < Constants.maxControllerCount; i++)
                 {
                     if (testValue == IsPlaying[i])
                     {
