@@ -48,7 +48,7 @@ namespace Grand_Class_Melee
             // One full drift cycle lasts 200000 ms; the phase becomes an angle, so velocity turns
             // one full circle per cycle at 0.4 pixels per update.
             moveTimer = (moveTimer + elapsedTime) % 200000;
-            Vector2 velocity = new Vector2((float)Math.Cos(((float)moveTimer / 200000f) * 2 * Math.PI), (float)Math.Sin(((float)moveTimer / 200000f) * 2 * Math.PI));
+            Vector2 velocity = new Vector2((float)Math.Cos((moveTimer / 200000f) * 2 * Math.PI), (float)Math.Sin((moveTimer / 200000f) * 2 * Math.PI));
             velocity *= .4f;
             brickPosition += velocity;
             // Wrapping by one 32-pixel step keeps the offset in [0, 32), which looks identical

@@ -11,7 +11,7 @@ namespace Grand_Class_Melee
     {
         Texture2D leftFrame,
             rightFrame;
-        Rectangle leftRectangle, rightRetangle;
+        Rectangle leftRectangle, rightRectangle;
 
         public BackgroundFrame()
             : base("Background frame")
@@ -30,7 +30,7 @@ namespace Grand_Class_Melee
             // The halves use integer division, so an odd window width leaves the last column
             // uncovered.
             leftRectangle = new Rectangle(0, 0, Window.Width / 2, Window.Height);
-            rightRetangle = new Rectangle(Window.Width / 2, 0, Window.Width / 2, Window.Height);
+            rightRectangle = new Rectangle(Window.Width / 2, 0, Window.Width / 2, Window.Height);
             base.Initialize();
         }
 
@@ -39,7 +39,7 @@ namespace Grand_Class_Melee
             // Layer depth 0.1 orders the frame relative to other sprites when the batch sorts by
             // depth.
             spriteBatch.Draw(leftFrame, leftRectangle, null, DrawColor, 0, Vector2.Zero, SpriteEffects.None, 0.1f);
-            spriteBatch.Draw(rightFrame, rightRetangle, null, DrawColor, 0, Vector2.Zero, SpriteEffects.None, 0.1f);
+            spriteBatch.Draw(rightFrame, rightRectangle, null, DrawColor, 0, Vector2.Zero, SpriteEffects.None, 0.1f);
             base.Draw(elapsedTime, spriteBatch);
         }
     }

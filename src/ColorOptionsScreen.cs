@@ -35,17 +35,17 @@ namespace Grand_Class_Melee
             job = new MenuObject_job(availableJob[0], new Point(128, 128),
                 new Vector2(Window.Width / 2, Window.Height / 2), new Animation[] { new Animation("Idle") });
 
-            red = new MenuObject_option("Red", objectPos + currentHeight, height, SetSize, (int)currentRed, 0, 255);
+            red = new MenuObject_option("Red", objectPos + currentHeight, height, SetSize, currentRed, 0, 255);
             red.Left += new System.EventHandler<System.EventArgs>(RLeft);
             red.Right += new System.EventHandler<System.EventArgs>(RRight);
             menuObjects.Add(red);
 
-            green = new MenuObject_option("Green", objectPos + currentHeight, height, SetSize, (int)currentGreen, 0, 255);
+            green = new MenuObject_option("Green", objectPos + currentHeight, height, SetSize, currentGreen, 0, 255);
             green.Left += new System.EventHandler<System.EventArgs>(GLeft);
             green.Right += new System.EventHandler<System.EventArgs>(GRight);
             menuObjects.Add(green);
 
-            blue = new MenuObject_option("Blue", objectPos + currentHeight, height, SetSize, (int)currentBlue, 0, 255);
+            blue = new MenuObject_option("Blue", objectPos + currentHeight, height, SetSize, currentBlue, 0, 255);
             blue.Left += new System.EventHandler<System.EventArgs>(BLeft);
             blue.Right += new System.EventHandler<System.EventArgs>(BRight);
             menuObjects.Add(blue);

@@ -5,8 +5,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 
-using Context = Microsoft.Xna.Framework.PlayerIndex;
-
 namespace Grand_Class_Melee
 {
     /// <summary>
@@ -125,7 +123,7 @@ namespace Grand_Class_Melee
             // Integer arithmetic: 256 * 128 / 100 = 327.
             const int compSize          = playerSize * 128 /100;
             int playerBorderSize        = (Window.Width - borderStart * 2 - playerSize * 4) / 5;
-            const int deletion          = 90;
+            const int optionOffset          = 90;
             const int buttonOffset      = 80;
 
             jobList = JobManager.GetAllJobsFromRound(ScreenManager.Round);
@@ -156,13 +154,13 @@ namespace Grand_Class_Melee
                     teamDifficulties[count] = Difficulty.Easy;
                     // Each frame sits centred under its controller's column, so a computer appears
                     // where its controller's player would be.
-                    position = new Vector2(borderStart + (playerSize * i) + (playerBorderSize * (i + 1)) + (playerSize / 2), Window.Height - borderStart - playerBorderSize - compSize / 2 - deletion);
+                    position = new Vector2(borderStart + (playerSize * i) + (playerBorderSize * (i + 1)) + (playerSize / 2), Window.Height - borderStart - playerBorderSize - compSize / 2 - optionOffset);
 
                     Texture2D texture;
-                    Texture2D gettexture;
+                    Texture2D recolourTexture;
                     TextureManager.GetTexture(MenuTexture.ai_select_frame, out texture);
-                    TextureManager.GetTexture(MenuTexture.ai_select_frame_recolour, out gettexture);
-                    MenuObject_texture compSelect = new MenuObject_texture(texture, gettexture,
+                    TextureManager.GetTexture(MenuTexture.ai_select_frame_recolour, out recolourTexture);
+                    MenuObject_texture compSelect = new MenuObject_texture(texture, recolourTexture,
                                                                            new Point(172 * 4, 176 * 4), position,
                                                                            new Animation[]{new Animation("Idle"),
                                                                                   new Animation("Select", new Point(0,0), new Point(2,0), false),
@@ -173,7 +171,7 @@ namespace Grand_Class_Melee
                     compSelect.MenuColor = PlayerManager.GetTeamColor(selected_team[count]);
                     computers.Add(compSelect);
 
-                    difficulties[count] = new MenuObject_option("", position + new Vector2(0, -deletion),
+                    difficulties[count] = new MenuObject_option("", position + new Vector2(0, -optionOffset),
                                                                 Fonts.scale_ComputerSelect, new Vector2(30*4, 8*4),
                                                                 (int)teamDifficulties[count], new string[] { "Off", "Easy", "Medium", "Hard", "Crazy" });
                     difficulties[count].Left += new EventHandler<System.EventArgs>(difficultyLeft);
@@ -191,7 +189,7 @@ namespace Grand_Class_Melee
                                                             position.Y + ((j / 4) * 11 * 4) - 24), PlayerManager.GetTeamColor(j+1)));
                     }
 
-                    startingJobs[count] = new MenuObject_option("", position + new Vector2(0, deletion),
+                    startingJobs[count] = new MenuObject_option("", position + new Vector2(0, optionOffset),
                                                                 Fonts.scale_ComputerSelect, new Vector2(30*4, 8*4),
                                                                 selected_job[count], jobNames);
                     startingJobs[count].Left += new EventHandler<System.EventArgs>(jobLeft);
@@ -251,7 +249,7 @@ namespace Grand_Class_Melee
             {
                 if (jobList[currentJobIndex - 1].Name.Length > 8)
                 {
-                    startingJobs[SelectedComp].Scale = Fonts.scale_ComputerSelect * 8 / (float)jobList[currentJobIndex - 1].Name.Length;
+                    startingJobs[SelectedComp].Scale = Fonts.scale_ComputerSelect * 8 / jobList[currentJobIndex - 1].Name.Length;
                 }
                 else
                 {
@@ -281,7 +279,7 @@ namespace Grand_Class_Melee
             {
                 if (jobList[currentJobIndex - 1].Name.Length > 8)
                 {
-                    startingJobs[SelectedComp].Scale = Fonts.scale_ComputerSelect * 8 / (float)jobList[currentJobIndex - 1].Name.Length;
+                    startingJobs[SelectedComp].Scale = Fonts.scale_ComputerSelect * 8 / jobList[currentJobIndex - 1].Name.Length;
                 }
                 else
                 {
@@ -305,7 +303,7 @@ namespace Grand_Class_Melee
             do
             {
                 isInUse = false;
-                uniqueTeam = ScreenManager.Random.Next(8) + 1;
+                uniqueTeam = ScreenManager.Random.Next(Constants.maxPlayerCount) + 1;
                 for(int i = 0; i < Constants.maxControllerCount; i++)
                 {
                     if (uniqueTeam == isPlaying[i])
@@ -725,10 +723,10 @@ namespace Grand_Class_Melee
                     {
                         if (teamDifficulties[count] != Difficulty.Off)
                         {
-                            CPUPlayer newCPU = new CPUPlayer((Context)i, ScreenManager.Random.Next(), teamDifficulties[count]);
+                            CPUPlayer newCPU = new CPUPlayer((PlayerIndex)i, ScreenManager.Random.Next(), teamDifficulties[count]);
                             // AddPlayer takes a 0-based team, while selected_team is 1-based.
                             PlayerManager.AddPlayer(newCPU, selected_team[count] - 1);
-                            CPUPlayer cpu = (CPUPlayer)PlayerManager.Player((Context)i);
+                            CPUPlayer cpu = (CPUPlayer)PlayerManager.Player((PlayerIndex)i);
                             cpu.Initialize(terrain);
                             // A job is assigned only when the choice is not Random (0). For Random
                             // the CPU keeps whatever Job it already has.

@@ -193,7 +193,7 @@ namespace Grand_Class_Melee
                currentPreset = ScoringPreset.Custom;
            }
            else
-               currentPreset = (ScoringPreset)(currentPreset - 1);
+               currentPreset = currentPreset - 1;
            if (oldIndex != currentPreset)
            {
                SoundManager.PlaySound(GameSound.Select, false, "Default");
@@ -214,7 +214,7 @@ namespace Grand_Class_Melee
                currentPreset = ScoringPreset.Classic;
            }
            else
-               currentPreset = (ScoringPreset)(currentPreset + 1);
+               currentPreset = currentPreset + 1;
            if (oldIndex != currentPreset)
            {
                SoundManager.PlaySound(GameSound.Select, false, "Default");

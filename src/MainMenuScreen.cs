@@ -102,28 +102,28 @@ namespace Grand_Class_Melee
 
         void localGame_UponRight(object sender, EventArgs e)
         {
-            // Steps through the three modes and wraps from 2 back to Battle. UponLeft wraps the
-            // other way, from below 0 to RankedFFA.
+            // Steps through the three modes and wraps from RankedFFA back to Battle. UponLeft wraps
+            // the other way, from Battle to RankedFFA.
             battle = (BattleMode) (((int)battle) + 1);
-            if ((int)battle > 2)
+            if (battle > BattleMode.RankedFFA)
                 battle = BattleMode.Battle;
 
             right_arrow.OnConfirm();
             SoundManager.PlaySound(GameSound.Select, false);
-            var sendie = (MenuObject_button) sender;
-            sendie.TextIndex = (int) battle;
+            var button = (MenuObject_button) sender;
+            button.TextIndex = (int) battle;
         }
 
         void localGame_UponLeft(object sender, EventArgs e)
         {
             battle = (BattleMode)(((int)battle) - 1);
-            if ((int)battle < 0)
+            if (battle < BattleMode.Battle)
                 battle = BattleMode.RankedFFA;
 
             left_arrow.OnConfirm();
             SoundManager.PlaySound(GameSound.Select, false);
-            var sendie = (MenuObject_button)sender;
-            sendie.TextIndex = (int)battle;
+            var button = (MenuObject_button)sender;
+            button.TextIndex = (int)battle;
         }
 
         void localGame_Deselect(object sender, EventArgs e)

@@ -18,7 +18,7 @@ namespace Grand_Class_Melee
 
 
         private bool confirmText;
-        private bool faceBack;
+        private bool fadeBack;
         private string message;
         string acceptText;
         string cancelText;
@@ -60,7 +60,7 @@ namespace Grand_Class_Melee
             }
 
             this.message = message;
-            faceBack = fadeBack;
+            fadeBack = fadeBack;
             this.confirmText = confirmText;
 
 
@@ -179,7 +179,7 @@ namespace Grand_Class_Melee
         public override void Draw(GameTime gameTime, SpriteBatch spriteBatch)
         {
 
-            if (faceBack)
+            if (fadeBack)
             {
                 // Half the transition alpha dims the screen behind rather than blacking it out.
                 ScreenManager.FadeBackBufferToBlack(TransitionAlpha / 2, spriteBatch);

@@ -13,10 +13,10 @@ namespace Grand_Class_Melee
         private Texture2D leftSpot;
         private Texture2D rightSpot;
         private Rectangle leftRectangle;
-        private Rectangle rightRetangle;
+        private Rectangle rightRectangle;
 
         private byte alpha;
-        private int dif;
+        private int alphaStep;
 
         private Color color;
 
@@ -35,10 +35,10 @@ namespace Grand_Class_Melee
         public override void Initialize()
         {
             leftRectangle = new Rectangle(0, 0, Window.Width / 2, Window.Height);
-            rightRetangle = new Rectangle(Window.Width / 2, 0, Window.Width / 2, Window.Height);
+            rightRectangle = new Rectangle(Window.Width / 2, 0, Window.Width / 2, Window.Height);
 
             alpha = 255;
-            dif = -1;
+            alphaStep = -1;
 
             base.Initialize();
         }
@@ -47,17 +47,17 @@ namespace Grand_Class_Melee
         {
             // The byte cast of -1 is 255, and byte addition wraps, so adding it takes alpha down
             // by one.
-            alpha += (byte)dif;
+            alpha += (byte)alphaStep;
 
             // Alpha swings between 165 and 255, one step per Update call, whatever elapsedTime is.
             // It must land exactly on each bound to reverse, so the step has to stay 1.
             if (alpha == 255)
             {
-                dif = -1;
+                alphaStep = -1;
             }
             if (alpha == 165)
             {
-                dif = 1;
+                alphaStep = 1;
             }
             color.A = alpha;
 
@@ -68,7 +68,7 @@ namespace Grand_Class_Melee
         {
             // Layer depth 0.9 places the spotlights at the same depth on both halves.
             spriteBatch.Draw(leftSpot, leftRectangle, null, color, 0f, Vector2.Zero, SpriteEffects.None, 0.9f);
-            spriteBatch.Draw(rightSpot, rightRetangle, null, color, 0f, Vector2.Zero, SpriteEffects.None, 0.9f);
+            spriteBatch.Draw(rightSpot, rightRectangle, null, color, 0f, Vector2.Zero, SpriteEffects.None, 0.9f);
 
             base.Draw(elapsedTime, spriteBatch);
         }

@@ -159,9 +159,9 @@ namespace Grand_Class_Melee
             // space between elements
             int spacing = (Window.Width - edgeSpacing1 * 2 - elementWidth1 * 4) / 5;
 
-            int roundScore = 0;
-            int fleshPieces = 0;
-            int songs = 0;
+            int wins = 0;
+            int kills = 0;
+            int spectatorCount = 0;
             
             // Scores are worked out before Places is read below. The first round has no finished
             // round to score.
@@ -183,9 +183,9 @@ namespace Grand_Class_Melee
             }
 
             // Steam Achievements
-            int tScore;
-            int lP;
-            int[] pI = Scoring.Places(out tScore, out lP);
+            int topScore;
+            int bottomScore;
+            int[] places = Scoring.Places(out topScore, out bottomScore);
             bool winByDefault = false;
             int humanCount = PlayerManager.HumanCount;
             int playerCount = PlayerManager.PlayerCount;
@@ -200,12 +200,12 @@ namespace Grand_Class_Melee
                         // Indexing playerSelectors by PlayerIndex assumes selectors are stored in
                         // index order. That holds because they are added as 0 to 3, or just 0 in
                         // ranked modes.
-                        playerSelectors[playerIndex].Place = pI[playerIndex];
+                        playerSelectors[playerIndex].Place = places[playerIndex];
                         int total = Scoring.GetScoreInt(ScoringType.Total, playerIndex);
                         // A player is flagged as last only when tied with the lowest total and
                         // that total is not also the top score. This way, an all-way tie marks
                         // nobody as last.
-                        if (total == lP && total != tScore)
+                        if (total == bottomScore && total != topScore)
                         {
                             playerSelectors[playerIndex].IsLast = true;
                         }
@@ -219,20 +219,20 @@ namespace Grand_Class_Melee
                         if (player.IsHuman)
                         {
                             bool wonRound = player.score[0] >= 1;
-                            bool isWinner = pI[playerIndex] == 0;
+                            bool isWinner = places[playerIndex] == 0;
                             if (ScreenManager.Is_Last_Round)
                             {
                                 if (isWinner)
-                                    roundScore = 1;
+                                    wins = 1;
                             }
-                            fleshPieces += player.score[1];
+                            kills += player.score[1];
                             if (wonRound)
                             {
                                 winner = player.Job.Name;
                             }
                             // winByDefault makes the last-round achievements fire only once, for
                             // the first human found, no matter how many humans there are. It also
-                            // stops songs from being set further below.
+                            // stops spectatorCount from being set further below.
                             if (ScreenManager.Is_Last_Round && !winByDefault)
                             {
                                 AchievementHelper.AchivementUnlocked(Achievement.A_MAIDEN_NO_LONGER);
@@ -313,7 +313,7 @@ namespace Grand_Class_Melee
             }
             // Steam Achievement
             if (ScreenManager.Is_Last_Round && !winByDefault)
-                songs = 1;
+                spectatorCount = 1;
             if (ScreenManager.Is_Last_Round)
             {
                 roundText = new MenuText(new Vector2(Window.Width / 2, 100), Fonts.scale_ScreenName, Color.White, "Results");
@@ -330,7 +330,7 @@ namespace Grand_Class_Melee
             // The round text is turned on only after content is loaded, so it never draws before
             // it has been set up.
             drawRoundText = true;
-            AchievementHelper.OnRoundOver(fleshPieces, roundScore, songs, winner);
+            AchievementHelper.OnRoundOver(kills, wins, spectatorCount, winner);
         }
 
         public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
@@ -424,12 +424,12 @@ namespace Grand_Class_Melee
             {
                 transitionTime = 0;
             }
-            int SentinelCount = 0;
+            int takenCount = 0;
             foreach (PlayerSelector ps in playerSelectors)
             {
                 if (ps.CurrentState != SelectionState.not_playing && ps.CurrentState != SelectionState.join_game)
                 {
-                    SentinelCount++;
+                    takenCount++;
                 }
                 ps.Update(gameTime);
                 ps.TransitionAlpha = TransitionAlpha;
@@ -437,12 +437,12 @@ namespace Grand_Class_Melee
             // The F1 hint is shown only while no selector is taken. It is hidden with zero alpha
             // instead of being removed, and in spectator mode the same text object is used for the
             // countdown.
-            if (SentinelCount == 0 && !spectateTextVisible && spectateText != null && !spectatorMode )
+            if (takenCount == 0 && !spectateTextVisible && spectateText != null && !spectatorMode )
             {
                 spectateText.Color = Color.White;
                 spectateTextVisible = true;
             }
-            else if (SentinelCount != 0 && spectateTextVisible && spectateText != null && !spectatorMode )
+            else if (takenCount != 0 && spectateTextVisible && spectateText != null && !spectatorMode )
             {
                 spectateText.Color = new Color(255, 255, 255, 0);
                 spectateTextVisible = false;
@@ -602,8 +602,8 @@ namespace Grand_Class_Melee
                 }
                 if (InputManager.IsKeyTriggered(Keys.D5))
                 {
-                    var ra = new Random();
-                    Options.CurrentBiome = (Biome)ra.Next(4) + 1;
+                    var random = new Random();
+                    Options.CurrentBiome = (Biome)random.Next(4) + 1;
                     Options.StartingBiome = Biome.Random;
                     changed = true;
                 }
@@ -862,17 +862,17 @@ namespace Grand_Class_Melee
         public int GetUniqueTeam()
         {
             int t;
-            bool uh;
+            bool taken;
             do
             {
-                uh = false;
-                t = ScreenManager.Random.Next(8) + 1;
-                for (int i = 0; i < 4;i++)
+                taken = false;
+                t = ScreenManager.Random.Next(Constants.maxPlayerCount) + 1;
+                for (int i = 0; i < Constants.maxControllerCount;i++)
                 {
                     if (t == PlayerManager.IsPlaying[i])
-                        uh = true;
+                        taken = true;
                 }
-            }while(uh);
+            }while(taken);
             return t;
         }
         public static bool Starting = false;

@@ -2046,7 +2046,7 @@ namespace Grand_Class_Melee
                 {
                     // The waiting screen uses a fixed dim level instead of following the prompt
                     // fade.
-                    backgroundAlpha = (byte)(120);
+                    backgroundAlpha = 120;
                 }
                 Rectangle destRect = rectangle;
                 // The dimming is drawn as two halves of the 256-wide column, each taken from its
