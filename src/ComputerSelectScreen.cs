@@ -123,7 +123,7 @@ namespace Grand_Class_Melee
             // Integer arithmetic: 256 * 128 / 100 = 327.
             const int compSize          = playerSize * 128 /100;
             int playerBorderSize        = (Window.Width - borderStart * 2 - playerSize * 4) / 5;
-            const int optionOffset          = 90;
+            const int optionOffset      = 90;
             const int buttonOffset      = 80;
 
             jobList = JobManager.GetAllJobsFromRound(ScreenManager.Round);

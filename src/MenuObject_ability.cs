@@ -107,7 +107,7 @@ namespace Grand_Class_Melee
 			// Names longer than 8 characters shrink in proportion; a 12-character name is drawn at
 			// 8/12 of the base scale.
 			if(ability.Name.Length > 8)
-				scale *= (8f / ability.Name.Length);
+				scale *= 8f / ability.Name.Length;
 
 			ability_name = new MenuText(position + new Vector2(0, 59f), scale,
 									Color.White, ability.Name);
