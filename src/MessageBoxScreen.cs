@@ -60,7 +60,7 @@ namespace Grand_Class_Melee
             }
 
             this.message = message;
-            fadeBack = fadeBack;
+            this.fadeBack = fadeBack;
             this.confirmText = confirmText;
 
 
