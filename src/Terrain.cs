@@ -176,8 +176,8 @@ namespace Grand_Class_Melee
         /// </summary>
         public static Vector2 TileOrigin
         {
-            // Integer division happens before the float cast, so an odd tile size would lose half
-            // a pixel.
+            // Integer division happens before the conversion to float, so an odd tile size would
+            // lose half a pixel.
             get { return new Vector2(TileSize.X / 2, TileSize.Y / 2); }
         }
 
